@@ -1,0 +1,52 @@
+using Extensions.System;
+using TMPro;
+using UnityEngine;
+
+[RequireComponent(typeof(TextMeshProUGUI))]
+public class LocalizedText : MonoBehaviour
+{
+    [SerializeField]
+    private string originalKey;
+    [SerializeField]
+    private bool unescape;
+
+    private void Awake()
+    {
+        string code = Localization.CurrentLanguage;
+        TextMeshProUGUI tmProUGUI = GetComponent<TextMeshProUGUI>();
+
+        // Subscribes so the text follows later language switches. OnDestroy removes the handler
+        // again.
+        Localization.OnLanguageChanged += UpdateText;
+        tmProUGUI.text = Localization.GetString(code, originalKey);
+
+        if (unescape)
+        {
+            // Unescaping is applied after every lookup, here and in UpdateText.
+            tmProUGUI.text = tmProUGUI.text.UnescapeBasic();
+        }
+    }
+    private void OnDestroy()
+    {
+        Localization.OnLanguageChanged -= UpdateText;
+    }
+
+    private void UpdateText(string languageCode)
+    {
+        TextMeshProUGUI tmProUGUI = GetComponent<TextMeshProUGUI>();
+        tmProUGUI.text = Localization.GetString(languageCode, originalKey);
+
+        if (unescape)
+        {
+            tmProUGUI.text = tmProUGUI.text.UnescapeBasic();
+        }
+    }
+
+    /// <summary>
+    /// Only stores the key. The shown text changes on the next language change.
+    /// </summary>
+    public void SetKey(string key)
+    {
+        originalKey = key;
+    }
+}

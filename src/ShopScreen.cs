@@ -1,0 +1,388 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+using PriledexSystem;
+
+using Extensions.System;
+using Extensions.UnityEngine;
+
+/// <summary>
+/// Shop screen: category tabs switch canvas groups and tint the side panel, gem purchases go
+/// through a confirm dialog, and video or real-money offers are raised as events or handed to the
+/// purchase manager.
+/// </summary>
+public class ShopScreen : BaseScreen
+{
+    /// <summary>
+    /// Each event starts with an empty handler, so invoking it needs no null check even when
+    /// nothing is subscribed.
+    /// </summary>
+    public event System.Action OnBackButtonPress      = () => {};
+    public event System.Action OnVideoForEnergyRequest = () => {};
+    public event System.Action OnVideoForGemsRequest = () => {};
+    public event System.Action OnVideoForHealthRequest = () => {};
+    public event System.Action OnVideoForPuRequest    = () => {};
+
+    /// <summary>
+    /// Crossfade used by category buttons; Start and the one-argument overload switch instantly
+    /// with 0.
+    /// </summary>
+    public float                crossfadeTime          = 0.0f;
+
+    [SerializeField] private   CanvasGroupSwitcher canvasGroupSwitcher = null;
+
+    // Background colors, one per canvas group.
+    [SerializeField] private   Color[]             rightPanelColorMap = null;
+
+    // Background[s] to tint.
+    [SerializeField] private   Image               rightPanelBackground = null;
+    
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    private void Start()
+    {
+        // Calling this from Start rather than Awake lets the switcher and the background finish
+        // their own setup first. If the switcher already reports index 0, nothing changes and the
+        // tint stays as set in the editor.
+        SwitchCanvasGroup(0);
+    }
+    
+    //
+    // Main UI:
+    // 
+
+    public void CategoryButtonClick(int canvasGroupIndex)
+    {
+        SwitchCanvasGroup(canvasGroupIndex, crossfadeTime);
+    }
+    
+    public void SwitchCanvasGroup(int canvasGroupIndex)
+    {
+        SwitchCanvasGroup(canvasGroupIndex, 0.0f);
+    }
+
+    public void SwitchCanvasGroup(int canvasGroupIndex, float crossfadeTime)
+    {
+        // Re-selecting the active group does nothing, so a repeated click neither restarts the
+        // fade nor resets the tint.
+        if (canvasGroupIndex != canvasGroupSwitcher.ActiveIndex)
+        {
+            canvasGroupSwitcher.SwitchToCanvasGroup(canvasGroupIndex, crossfadeTime);
+            // Stops any previous tint fade so two coroutines never write the background color at
+            // once. This also stops every other coroutine on this component.
+            StopAllCoroutines();
+            // rightPanelColorMap must hold one color per canvas group; an index past its end
+            // throws here after the switch has already happened.
+            StartCoroutine(CrossfadeLeftPanelColor(rightPanelColorMap[canvasGroupIndex], crossfadeTime));
+        }
+    }
+
+    //
+    // Convenience subroutines:
+    //
+
+    private static void ManageCapsuleBuy(int gemCost, RewardCapsule rewardCapsule)
+    {
+        // Clamping keeps a negative cost from ever adding gems when it is subtracted later.
+        gemCost = gemCost.ClampToPositive();
+
+        // The balance is checked when the dialog opens and again at no later point. The later
+        // deduction can therefore drop gems below zero if the balance changes while the dialog is
+        // open.
+        if (Singleton<GameManager>.Instance.PersistentData.gems < gemCost)
+        {
+            var messageBox = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText  = Localization.GetString("Popup.PurchaseNoMoney.Title");
+            messageBox.CaptionText = Localization.GetStringFormatted("Popup.PurchaseNoMoney.Caption", gemCost, Singleton<GameManager>.Instance.PersistentData.gems);
+            messageBox.ButtonText = Localization.GetString("UI.Button.Back");
+        }
+        else
+        {
+            var yesNoDialog = Singleton<PopupManager>.Instance.ShowPopup<YesNoPopup>();
+            yesNoDialog.TitleText           = Localization.GetString("Popup.PurchaseConfirm.Title");
+            yesNoDialog.CaptionText          = Localization.GetStringFormatted("Popup.PurchaseConfirm.Caption", gemCost);
+            yesNoDialog.PositiveButtonText   = Localization.GetString("UI.Button.Yes");
+            yesNoDialog.NegativeButtonText   = Localization.GetString("UI.Button.No");
+
+            yesNoDialog.OnPositiveResponse  += () =>
+            {
+                // Gems are taken before the capsule popup opens. Unlike the energy purchase,
+                // nothing is saved here.
+                Singleton<GameManager>.Instance.PersistentData.gems -= gemCost;
+
+                var rewardCapsulePopup = Singleton<PopupManager>.Instance.ShowPopup<RewardCapsulePopup>();
+                // The capsule is generated by the caller when the button is pressed, before the
+                // player confirms, so the contents are fixed even if the purchase is declined.
+                rewardCapsulePopup.RewardCapsule = rewardCapsule;
+            };
+        }
+    }
+
+    private static void ManageEnergyBuy(int gemCost, int energyRecoverAmount)
+    {
+        // Both values are clamped so a negative input cannot grant gems or drain energy.
+        gemCost              = gemCost.ClampToPositive();
+        energyRecoverAmount  = energyRecoverAmount.ClampToPositive();
+
+        if (Singleton<GameManager>.Instance.PersistentData.gems < gemCost)
+        {
+            var messageBox = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText  = Localization.GetString("Popup.PurchaseNoMoney.Title");
+            messageBox.CaptionText = Localization.GetStringFormatted("Popup.PurchaseNoMoney.Caption", gemCost, Singleton<GameManager>.Instance.PersistentData.gems);
+            messageBox.ButtonText = Localization.GetString("UI.Button.Back");
+        }
+        else
+        {
+            var yesNoDialog = Singleton<PopupManager>.Instance.ShowPopup<YesNoPopup>();
+            yesNoDialog.TitleText           = Localization.GetString("Popup.PurchaseConfirm.Title");
+            yesNoDialog.CaptionText          = Localization.GetStringFormatted("Popup.PurchaseConfirm.Caption", gemCost);
+            yesNoDialog.PositiveButtonText   = Localization.GetString("UI.Button.Yes");
+            yesNoDialog.NegativeButtonText   = Localization.GetString("UI.Button.No");
+
+            yesNoDialog.OnPositiveResponse  += () =>
+            {
+                Singleton<GameManager>.Instance.PersistentData.gems -= gemCost;
+
+                Singleton<GameManager>.Instance.PersistentData.RechargeEnergy(energyRecoverAmount);
+                // Saved right after the change so the paid energy persists.
+                PriledexSystem.Singleton<PriledexSystem.IdentityManager>.Instance.Save<PersistentData>(Singleton<GameManager>.Instance.PersistentData);
+
+                // Refreshes the upper bar so the new gem and energy totals appear at once.
+                Singleton<ScreenManager>.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateUI();
+            };
+        }
+    }
+
+    /// <summary>
+    /// isRevive true adds plutonium (revive) capsules; false adds life (heal) capsules.
+    /// </summary>
+    private static void ManageItemBuy(int gemCost, int itemAmount, bool isRevive)
+    {
+        gemCost    = gemCost.ClampToPositive();
+        itemAmount = itemAmount.ClampToPositive();
+
+        if (Singleton<GameManager>.Instance.PersistentData.gems < gemCost)
+        {
+            var messageBox = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText   = Localization.GetString("Popup.PurchaseNoMoney.Title");
+            messageBox.CaptionText = Localization.GetStringFormatted("Popup.PurchaseNoMoney.Caption", gemCost, Singleton<GameManager>.Instance.PersistentData.gems);
+            messageBox.ButtonText  = Localization.GetString("UI.Button.Back");
+        }
+        else
+        {
+            var yesNoDialog = Singleton<PopupManager>.Instance.ShowPopup<YesNoPopup>();
+            yesNoDialog.TitleText           = Localization.GetString("Popup.PurchaseConfirm.Title");
+            yesNoDialog.CaptionText         = Localization.GetStringFormatted("Popup.PurchaseConfirm.Caption", gemCost);
+            yesNoDialog.PositiveButtonText  = Localization.GetString("UI.Button.Yes");
+            yesNoDialog.NegativeButtonText  = Localization.GetString("UI.Button.No");
+
+            yesNoDialog.OnPositiveResponse += () =>
+            {
+                // No save happens on this path. The new totals persist only when some later code
+                // saves PersistentData.
+                Singleton<GameManager>.Instance.PersistentData.gems -= gemCost;
+
+                if (isRevive)
+                {
+                    Singleton<GameManager>.Instance.PersistentData.plutoniumCapsules += itemAmount;
+                }
+                else
+                {
+                    Singleton<GameManager>.Instance.PersistentData.lifeCapsules += itemAmount;
+                }
+
+                Singleton<ScreenManager>.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateUI();
+            };
+        }
+    }
+
+    //
+    // Exposed events:
+    //
+
+    public void BackButtonAction()
+    {            
+        OnBackButtonPress();
+    }
+    
+    public void ItemHeal01Video()
+    {
+        OnVideoForHealthRequest();
+    }
+
+    public void ItemHeal01Purchase()
+    {
+        // Pricing: 1 for 100, 5 for 300, 10 for 500 gems. The 10-pack costs 50 gems each against
+        // 100 for a single.
+        ManageItemBuy(100, 1, false);
+    }
+
+    public void ItemHeal05Purchase()
+    {
+        ManageItemBuy(300, 5, false);
+    }
+
+    public void ItemHeal10Purchase()
+    {
+        ManageItemBuy(500, 10, false);
+    }
+
+    public void ItemRevive01Video()
+    {
+        OnVideoForPuRequest();
+    }
+
+    public void ItemRevive01Purchase()
+    {
+        ManageItemBuy(100, 1, true);
+    }
+
+    public void ItemRevive05Purchase()
+    {
+        ManageItemBuy(300, 5, true);
+    }
+
+    public void ItetRevive10Purchase()
+    {
+        ManageItemBuy(500, 10, true);
+    }
+    
+    public void GemsTinyButtonAction()
+    {
+        OnVideoForGemsRequest();
+    }
+
+    public void EnergyPackSmallButtonAction()
+    {
+        // 25 is the energy cap shown in the message. Being below it still lets a purchase push
+        // energy past 25, for example 24 + 10 = 34, unless RechargeEnergy limits it.
+        if ( Singleton<GameManager>.Instance.PersistentData.currentEnergy < 25 )
+        {
+            OnVideoForEnergyRequest();
+        }
+        else
+        {
+            var messageBox          = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            // These texts choose Spanish or English directly instead of going through localization
+            // keys, so other languages show the English text.
+            messageBox.TitleText    = Localization.CurrentLanguage == "es" ? "Maximizado" : "Maximized";
+            messageBox.CaptionText  = Localization.CurrentLanguage == "es" ? "No se puede tener más de 25 unidades de energía."
+                                                                           : "The maximum amount of energy is 25.";
+            messageBox.ButtonText   = Localization.GetString("UI.Button.OK");
+        }
+    }
+
+    public void EnergyPackMediumButtonAction()
+    {
+        if ( Singleton<GameManager>.Instance.PersistentData.currentEnergy < 25 )
+        {
+            ManageEnergyBuy(150, 5);
+        }
+        else
+        {
+            var messageBox          = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText    = Localization.CurrentLanguage == "es" ? "Maximizado" : "Maximized";
+            messageBox.CaptionText  = Localization.CurrentLanguage == "es" ? "No se puede tener más de 25 unidades de energía."
+                                                                           : "The maximum amount of energy is 25.";
+            messageBox.ButtonText   = Localization.GetString("UI.Button.OK");
+        }
+    }
+
+    public void EnergyPackBigButtonAction()
+    {
+        if ( Singleton<GameManager>.Instance.PersistentData.currentEnergy < 25 )
+        {
+            ManageEnergyBuy(250, 10);
+        }
+        else
+        {
+            var messageBox          = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText    = Localization.CurrentLanguage == "es" ? "Maximizado" : "Maximized";
+            messageBox.CaptionText  = Localization.CurrentLanguage == "es" ? "No se puede tener más de 25 unidades de energía."
+                                                                           : "The maximum amount of energy is 25.";
+            messageBox.ButtonText   = Localization.GetString("UI.Button.OK");
+        }
+    }
+
+    public void CapsulePackSmallButtonAction()
+    {
+        // Each capsule is created when the button is pressed, before the confirm dialog appears.
+        ManageCapsuleBuy(200, RewardCapsule.GenerateItemCapsule());
+    }
+
+    public void CapsulePackMediumButtonAction()
+    {
+        ManageCapsuleBuy(500, RewardCapsule.GenerateRegularHeroCapsule());
+    }
+
+    public void CapsulePackBigButtonAction()
+    {
+        ManageCapsuleBuy(1500, RewardCapsule.GenerateSpecialHeroCapsule());
+    }
+
+    public void GemsFewAction()
+    {
+        Singleton<PurchaseManager>.Instance.Purchase_GEMS_FEW();
+    }
+
+    public void GemsMediumAction()
+    {
+        Singleton<PurchaseManager>.Instance.Purchase_GEMS_MEDIUM();
+    }
+
+    public void GemsManyAction()
+    {
+        Singleton<PurchaseManager>.Instance.Purchase_GEMS_MANY();
+    }
+
+    public void NoAdsButtonAction()
+    {
+        // The realPurchaseMade flag stands for ads already being disabled, so any real purchase
+        // blocks buying ad removal again.
+        if ( !Singleton<GameManager>.Instance.PersistentData.realPurchaseMade )
+        {
+            Singleton<PurchaseManager>.Instance.Purchase_DISABLE_ADS();
+        }
+        else
+        {
+            var messageBox = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            messageBox.TitleText   = Localization.GetString("Popup.NoAdsAlreadyActive.Title");
+            messageBox.CaptionText = Localization.GetString("Popup.NoAdsAlreadyActive.Caption");
+            messageBox.ButtonText  = Localization.GetString("UI.Button.OK");
+        }
+    }
+
+    public void RestoreButtonAction()
+    {
+        Singleton<PurchaseManager>.Instance.RestorePurchases();
+    }
+
+    /// <summary>
+    /// Despite its name, this fades rightPanelBackground from its current color to the target
+    /// color.
+    /// </summary>
+    private IEnumerator CrossfadeLeftPanelColor(Color targetColor, float crossfadeTime)
+    {
+        Color sourceColor = rightPanelBackground.color;
+
+        float time                = 0.0f;
+        // With crossfadeTime 0 this is infinity, so time jumps past 1 after the first frame and
+        // the loop ends. One frame shows the source color before the final set.
+        float inverseTotalTime    = 1.0f / crossfadeTime;
+
+        // Progress runs from 0 to 1. For example, a 0.5 s fade advances by deltaTime*2 each frame.
+        while (time < 1.0f)
+        {
+            rightPanelBackground.color = Color.Lerp(sourceColor, targetColor, time);
+
+            time += Time.deltaTime * inverseTotalTime;
+            yield return null;
+        }
+        // Sets the exact target, because the last Lerp step stops short of 1.
+        rightPanelBackground.color = targetColor;
+    }
+}
