@@ -17,7 +17,7 @@ public class CharacterManager : MonoBehaviour
     private CharacterSet characterSet;
 
     //Stores in Item1 the characterId and in Item2 the requestId
-    private List<Tuple<int, int>> pendingRequests = new List<Tuple<int, int>>();
+    private List<Extensions.Tuple.Tuple<int, int>> pendingRequests = new List<Extensions.Tuple.Tuple<int, int>>();
     #region Properties
     public int CharacterCount {
         get {
@@ -93,7 +93,7 @@ public class CharacterManager : MonoBehaviour
         DynamicAssetManager dynamicAssetManager = Singleton<GameManager>.Instance.DynamicAssetManager;
 
         int requestId = dynamicAssetManager.LoadAssetAsync<CharacterDefinition>(resourcePath);
-        pendingRequests.Add(Tuple.Create(characterId, requestId));
+        pendingRequests.Add(Extensions.Tuple.Tuple.Create(characterId, requestId));
     }
 
     public bool IsCharacterAvailable(int id)

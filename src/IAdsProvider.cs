@@ -1,0 +1,6 @@
+/// <summary>
+/// An ad network the game can show ads from (see <see cref="TapjoyAdapter"/>).
+/// </summary>
+public interface IAdsProvider
+{
+}

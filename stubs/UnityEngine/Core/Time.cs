@@ -1,0 +1,34 @@
+// Stand-in for Unity's UnityEngine.Time: game time advanced by Engine.Frame a fixed step a frame.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float time { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float timeSinceLevelLoad { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static int frameCount { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            deltaTime = step * timeScale;
+            unscaledTime += step;
+            realtimeSinceStartup += step;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            deltaTime = unscaledDeltaTime = time = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's WWW: fetches a file:// or http(s):// address on a background task; isDone turns true when it ends.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction
+    {
+        private static readonly HttpClient client = new HttpClient();
+
+        private volatile bool done;
+        private byte[] result = new byte[0];
+        private string failure;
+
+        public string url { get; }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            Task.Run(Fetch);
+        }
+
+        public bool isDone => done;
+        public string error => done ? failure : null;
+        public byte[] bytes => done ? result : new byte[0];
+
+        public override bool keepWaiting => !done;
+
+        private async Task Fetch()
+        {
+            try
+            {
+                var uri = new Uri(url);
+                if (uri.IsFile)
+                {
+                    result = await File.ReadAllBytesAsync(uri.LocalPath);
+                }
+                else if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                {
+                    using HttpResponseMessage response = await client.GetAsync(uri);
+                    if (response.IsSuccessStatusCode) result = await response.Content.ReadAsByteArrayAsync();
+                    else failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+                else
+                {
+                    failure = "Unsupported URL scheme: " + uri.Scheme;
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
+            done = true;
+        }
+    }
+}

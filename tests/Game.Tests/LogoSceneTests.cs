@@ -1,0 +1,21 @@
+using Game.Tests.Infrastructure;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LogoSceneTests : GameTest
+    {
+        [Fact]
+        public void LogoSceneAsksForTheMainMenuAfterFiveSeconds()
+        {
+            LoadScene("Logo");
+
+            RunSeconds(4.9f);
+            Assert.False(Requested("MainMenu"));
+            Assert.Equal("Logo", ActiveScene);
+
+            RunSeconds(0.2f);
+            Assert.True(Requested("MainMenu"));
+        }
+    }
+}
