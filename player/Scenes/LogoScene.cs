@@ -9,6 +9,8 @@ namespace Player.Scenes
     {
         public const string Name = "Logo";
 
+        public static void Register() => Engine.RegisterScene(Name, Build);
+
         public static void Build()
         {
             GameObject canvas = B.Object("Canvas");
