@@ -1,4 +1,4 @@
-// Typed lines standing in for taps: "<Type>[#index|@object] <Method> [args...]", "screen", "wait N".
+// Typed lines standing in for taps: "<Type>[#index|@object] <Method> [args...]", "press <Object>[#index]", "screen", "wait N".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,6 +23,7 @@ namespace Player
                 switch (words[0])
                 {
                     case "screen": return Screen();
+                    case "press": return Press(words[1]);
                     case "wait":
                         Runner.Seconds(float.Parse(words[1], CultureInfo.InvariantCulture));
                         return "";
@@ -84,6 +85,26 @@ namespace Player
                 type = instance.GetType();
             }
             return Invoke(type, instance, member, args);
+        }
+
+        // A tap on the active Button (onClick) or Toggle (flips isOn) of the object with that name; the newest one, or the #index-th.
+        // As in Unity, a tap does not reach it when it or a CanvasGroup above it is not interactable or blocks no raycasts.
+        private static string Press(string target)
+        {
+            int at = target.IndexOf('#');
+            string name = at >= 0 ? target.Substring(0, at) : target;
+            List<UnityEngine.UI.Selectable> found = Object.FindObjectsOfType<UnityEngine.UI.Selectable>()
+                .Where(s => s.gameObject.name == name && (s is UnityEngine.UI.Button || s is UnityEngine.UI.Toggle)).ToList();
+            int index = at >= 0 ? int.Parse(target.Substring(at + 1)) : found.Count - 1;
+            if (index < 0 || index >= found.Count) throw new ArgumentException("no active button " + target + " (" + found.Count + " active)");
+            UnityEngine.UI.Selectable selectable = found[index];
+            bool reachable = selectable.interactable;
+            for (Transform t = selectable.transform; t != null; t = t.parent)
+                if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && (!g.interactable || !g.blocksRaycasts)) reachable = false;
+            if (!reachable) throw new InvalidOperationException(target + " is not interactable");
+            if (selectable is UnityEngine.UI.Toggle toggle) toggle.isOn = !toggle.isOn;
+            else ((UnityEngine.UI.Button)selectable).onClick.Invoke();
+            return "";
         }
 
         private static readonly Dictionary<string, List<Type>> typeCache = new Dictionary<string, List<Type>>();

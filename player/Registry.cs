@@ -10,7 +10,7 @@ namespace Player
     public static class Registry
     {
         /// <summary>The scene the player starts with.</summary>
-        public const string FirstScene = LogoScene.Name;
+        public const string FirstScene = PreloaderScene.Name;
 
         /// <summary>
         /// Each builder class (namespace Player.Scenes or Player.Prefabs) registers itself in a

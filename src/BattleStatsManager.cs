@@ -40,14 +40,15 @@ public class BattleStatsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling this again without StopStatTracking adds the handlers a second time, so each hit,
-    /// block or move would be counted twice.
+    /// Drops the handlers of an earlier call first, so each hit, block or move is counted once.
     /// </summary>
     public void StartStatTracking()
     {
         // A new object is made rather than cleared, so a caller still holding the previous
         // BattleStats keeps the totals from the last game.
         battleStats = new BattleStats();
+
+        StopStatTracking();
 
         UFE.OnBlock += UFE_OnBlock;
         UFE.OnHit += UFE_OnHit;

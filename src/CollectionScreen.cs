@@ -70,7 +70,6 @@ public class CollectionScreen : BaseScreen
         // CharacterButton.OnPointerUp is static, so presses on buttons created by other screens
         // also reach this handler.
         CharacterButton.OnPointerUp += OnCharacterButtonPressed;
-        // This subscription has no matching removal in OnDestroy.
         Localization.OnLanguageChanged += OnLanguageChanged;
         Singleton<GameManager>.Instance.CharacterManager.OnCharacterDefinitionDownloadSuccess += OnFullCharacterRetrieved;
     }
@@ -81,6 +80,7 @@ public class CollectionScreen : BaseScreen
     void OnDestroy()
     {
         CharacterButton.OnPointerUp -= OnCharacterButtonPressed;
+        Localization.OnLanguageChanged -= OnLanguageChanged;
         // The GameManager may already be destroyed during teardown, so it is checked first.
         if (Singleton<GameManager>.Instance != null)
         {

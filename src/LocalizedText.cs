@@ -43,10 +43,11 @@ public class LocalizedText : MonoBehaviour
     }
 
     /// <summary>
-    /// Only stores the key. The shown text changes on the next language change.
+    /// Stores the key and shows its text in the current language.
     /// </summary>
     public void SetKey(string key)
     {
         originalKey = key;
+        UpdateText(Localization.CurrentLanguage);
     }
 }

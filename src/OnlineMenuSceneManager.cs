@@ -48,6 +48,13 @@ public class OnlineMenuSceneManager : MonoBehaviour
       GameManager.Instance.FightManager.OnFightPreparationReady -= OnFightPreparationReadied;
       GameManager.Instance.FightManager.OnFightPreparationFail -= OnFightPreparationFailed;
     }
+
+    gameHost.OnClientConnected -= GameHost_OnClientConnected;
+    gameHost.OnClientDisconnected -= GameHost_OnClientDisconnected;
+    gameHost.OnClientReady -= GameHost_OnClientReady;
+    gameClient.OnHostConnect -= GameClient_OnHostConnect;
+    gameClient.OnHostDisconnect -= GameClient_OnHostDisconnect;
+    gameClient.OnHostReady -= GameClient_OnHostReadyReceive;
   }
 
   private void InitializeNetworkAdapter()

@@ -42,7 +42,7 @@ public class TestingSelectionScreen : MonoBehaviour
   private bool selectingPlayerTwo = false;
   /// <summary>
   /// Counts successful character downloads over this screen's lifetime and is never reset. The
-  /// loading routines wait on this count.
+  /// online loading routine waits on this count.
   /// </summary>
   private int loadedCharacters;
 
@@ -124,7 +124,7 @@ public class TestingSelectionScreen : MonoBehaviour
   /// <summary>
   /// Starts the match if the right conditions are fulfilled.
   /// </summary>
-  private void StartMatch()
+  private void StartMatch(int stageId)
   {
     // Online starts with only the local character, because player two is hidden in that mode.
     if (GameManager.Instance.gameMode == PlayMode.Online)
@@ -138,7 +138,7 @@ public class TestingSelectionScreen : MonoBehaviour
       int character1 = this.playerOne.LinkedCharacter.Identifier;
       int character2 = this.playerTwo.LinkedCharacter.Identifier;
 
-      this.StartCoroutine(this.StartLoadingNormalMode(character1, character2));
+      this.StartCoroutine(this.StartLoadingNormalMode(character1, character2, stageId));
     }
   }
 
@@ -222,7 +222,7 @@ public class TestingSelectionScreen : MonoBehaviour
     }
 
     // Start match.
-    this.StartMatch();
+    this.StartMatch(index);
   }
 
   /// <summary>
@@ -301,18 +301,17 @@ public class TestingSelectionScreen : MonoBehaviour
  #region Routines.
 
   /// <summary>
-  /// Requests both characters at once and waits until at least two successes have been counted,
-  /// then loads the scene at build index 2. Successes counted earlier on this screen also count
-  /// toward the two.
+  /// Has the fight manager load both characters and the stage, which the fight scene reads from
+  /// it, then loads the scene at build index 2.
   /// </summary>
-  public IEnumerator StartLoadingNormalMode(int id1, int id2)
+  public IEnumerator StartLoadingNormalMode(int id1, int id2, int stageId)
   {
-    // Start loading selected characters.
-    GameManager.Instance.CharacterManager.RetrieveFullCharacter(id1);
-    GameManager.Instance.CharacterManager.RetrieveFullCharacter(id2);
+    bool ready = false;
+    GameManager.Instance.FightManager.OnFightPreparationReady += () => ready = true;
+    GameManager.Instance.FightManager.RequestFight(id1, id2, stageId);
 
     // Wait until assets have been downloaded.
-    while (loadedCharacters < 2)
+    while (!ready)
     {
       // Wait for the character assetbundle to load.
       yield return null;

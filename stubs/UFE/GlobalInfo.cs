@@ -36,6 +36,7 @@ public class LanguageOptions
     public string round = "Round %round%";
     public string finalRound = "Final Round";
     public string combo = "%combo% Hits";
+    public string ko = "K.O.";
 }
 
 [Serializable]

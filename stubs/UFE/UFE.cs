@@ -9,7 +9,7 @@ using UnityEngine;
 /// with <see cref="Initialize"/>; the player program or a test lands hits and ends rounds through
 /// the hook methods (typed as <c>UFE Hit 2 30</c>).
 /// </summary>
-public static class UFE
+public static partial class UFE
 {
     /// <summary>Seconds between a round's end and the next round or the game's end.</summary>
     private const float RoundEndDelay = 2f;
@@ -213,7 +213,8 @@ public static class UFE
 
     /// <summary>
     /// <c>UFE Hit player damage</c>: the opponent hits <paramref name="player"/> for <paramref name="damage"/>
-    /// life points (OnHit with the hitter, then OnLifePointsChange); at 0 life the round is lost.
+    /// life points with its first attack move (OnMove and OnHit with the hitter, then OnLifePointsChange); at
+    /// 0 life the round is lost (in the training room, life refills instead: that mode has no end of its own).
     /// </summary>
     public static void Hit(int player, float damage)
     {
@@ -221,16 +222,18 @@ public static class UFE
         if (victim == null) return;
         CharacterInfo hitter = Opponent(victim);
 
+        OnMove?.Invoke(FirstAttackMove(hitter), hitter);
         OnHit?.Invoke(new HitBox(), FirstAttackMove(hitter), hitter);
         ChangeLife(victim, Mathf.Max(0, victim.currentLifePoints - damage));
     }
 
-    /// <summary><c>UFE Block player</c>: <paramref name="player"/> blocks the opponent's attack (OnBlock with the blocker).</summary>
+    /// <summary><c>UFE Block player</c>: <paramref name="player"/> blocks the opponent's attack move (OnMove with the attacker, then OnBlock with the blocker).</summary>
     public static void Block(int player)
     {
         CharacterInfo blocker = Fighter(player);
         if (blocker == null) return;
 
+        OnMove?.Invoke(FirstAttackMove(Opponent(blocker)), Opponent(blocker));
         OnBlock?.Invoke(new HitBox(), FirstAttackMove(Opponent(blocker)), blocker);
     }
 
@@ -252,7 +255,7 @@ public static class UFE
         }
     }
 
-    /// <summary><c>UFE Move player</c>: <paramref name="player"/> performs its first attack move (OnMove).</summary>
+    /// <summary><c>UFE Move player</c>: <paramref name="player"/> performs its first attack move and misses (OnMove).</summary>
     public static void Move(int player)
     {
         CharacterInfo mover = Fighter(player);
@@ -281,13 +284,19 @@ public static class UFE
 
     /// <summary>
     /// <c>UFE TimeOut</c>: the round's time is over (OnTimeOver); then the fighter with more life wins
-    /// the round, player 1 on a tie.
+    /// the round, player 1 on a tie. The training room has no time limit.
     /// </summary>
     public static void TimeOut()
     {
         if (Fighter(1) == null) return;
 
+        if (gameMode == GameMode.TrainingRoom) {
+            Debug.LogWarning("[UFE] The training room has no time limit.");
+            return;
+        }
+
         if (battleGUI != null) {
+            battleGUI.OnTimer(0);
             battleGUI.OnTimeOver();
         }
 
@@ -402,6 +411,7 @@ public static class UFE
         return attackMoves != null && attackMoves.Length > 0 ? attackMoves[0] : null;
     }
 
+    /// <summary>Sets a fighter's life; at 0 the fighter is knocked out (the K.O. alert) and loses the round, except in the training room, where life refills.</summary>
     private static void ChangeLife(CharacterInfo player, float lifePoints)
     {
         player.currentLifePoints = lifePoints;
@@ -410,9 +420,20 @@ public static class UFE
             battleGUI.OnLifePointsChange(lifePoints, player);
         }
 
-        if (lifePoints <= 0) {
-            EndRound(Opponent(player), player);
+        if (lifePoints > 0) {
+            return;
         }
+
+        if (gameMode == GameMode.TrainingRoom) {
+            ChangeLife(player, player.lifePoints);
+            return;
+        }
+
+        if (battleGUI != null) {
+            battleGUI.OnNewAlert(config.selectedLanguage.ko, null);
+        }
+
+        EndRound(Opponent(player), player);
     }
 
     /// <summary>Ends the round (OnRoundEnd); after a delay the next round begins, or the game ends once a fighter has won most rounds.</summary>

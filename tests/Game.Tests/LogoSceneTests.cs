@@ -15,7 +15,7 @@ namespace Game.Tests
             Assert.Equal("Logo", ActiveScene);
 
             RunSeconds(0.2f);
-            Assert.True(Requested("MainMenu"));
+            Assert.Equal("MainMenu", ActiveScene);
         }
     }
 }

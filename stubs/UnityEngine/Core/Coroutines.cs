@@ -18,7 +18,7 @@ namespace UnityEngine
         internal bool done;
         internal Wait wait;
         internal int yieldFrame;
-        internal float until;
+        internal double until;
         internal object waitingOn;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -152,7 +152,7 @@ namespace UnityEngine
         {
             switch (c.wait)
             {
-                case Coroutine.Wait.Seconds: return Time.frameCount > c.yieldFrame && Time.time >= c.until;
+                case Coroutine.Wait.Seconds: return Time.frameCount > c.yieldFrame && Time.timeAsDouble >= c.until;
                 case Coroutine.Wait.EndOfFrame: return Time.frameCount >= c.yieldFrame;
                 case Coroutine.Wait.Routine: return ((Coroutine)c.waitingOn).done;
                 case Coroutine.Wait.Operation: return ((AsyncOperation)c.waitingOn).isDone;
@@ -189,7 +189,7 @@ namespace UnityEngine
                         continue;
                     case WaitForSeconds w:
                         c.wait = Coroutine.Wait.Seconds;
-                        c.until = Time.time + w.seconds;
+                        c.until = Time.timeAsDouble + w.seconds;
                         return;
                     case WaitForEndOfFrame _:
                         c.wait = Coroutine.Wait.EndOfFrame;
@@ -200,8 +200,8 @@ namespace UnityEngine
                         if (other.done) continue;
                         return;
                     case AsyncOperation op:
+                        // Even a finished operation hands control back to the caller first, as in Unity.
                         c.wait = Coroutine.Wait.Operation;
-                        if (op.isDone) continue;
                         return;
                     default:
                         c.wait = Coroutine.Wait.Frame;

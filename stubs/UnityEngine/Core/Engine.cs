@@ -48,6 +48,11 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Live objects leave as on quit, newest first (OnDisable, OnDestroy), so that their handlers unsubscribe
+            // while the older managers they reach are still there.
+            for (int i = live.Count - 1; i >= 0; i--)
+                if (i < live.Count && !live[i].destroyed)
+                    foreach (Component c in live[i].components.ToArray()) Retire(c);
             foreach (GameObject go in live) MarkDestroyed(go);
             foreach (GameObject go in templates.Values) MarkDestroyed(go);
             live.Clear();

@@ -93,6 +93,8 @@ namespace UnityEngine
             switch (e.ValueKind)
             {
                 case JsonValueKind.String when type == typeof(string): return e.GetString();
+                // The stand-in's asset reference: a Resources path in place of Unity's {fileID, guid}.
+                case JsonValueKind.String when typeof(Object).IsAssignableFrom(type): return Resources.Load(e.GetString(), type);
                 case JsonValueKind.String when type.IsEnum: return Enum.Parse(type, e.GetString(), true);
                 case JsonValueKind.True:
                 case JsonValueKind.False:

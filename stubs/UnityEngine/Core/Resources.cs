@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Resources, ResourceRequest and TextAsset: registered prefab builders, else files under Resources/.
 using System;
 using System.Collections.Generic;
+using System.Buffers.Binary;
 using System.IO;
 using System.Text;
 using System.Text.Json;
@@ -53,6 +54,14 @@ namespace UnityEngine
                     ScriptableObject.SendCreated(so);
                     return so;
                 }
+            }
+            if (File.Exists(basePath + ".png") && (type == typeof(Sprite) || type.IsAssignableFrom(typeof(Texture2D))))
+            {
+                // An imported image: a texture of the PNG's size (from its IHDR header), or a sprite over all of it.
+                byte[] png = File.ReadAllBytes(basePath + ".png");
+                int width = BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), height = BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20));
+                Texture2D texture = new Texture2D(width, height) { name = Path.GetFileName(path) };
+                return type == typeof(Sprite) ? Sprite.Create(texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f)) : texture;
             }
             if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
             foreach (string extension in textExtensions)

@@ -5,7 +5,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
+        public static double timeAsDouble { get; internal set; }
+        public static float time => (float)timeAsDouble;
         public static float unscaledTime { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
@@ -20,13 +21,14 @@ namespace UnityEngine
             deltaTime = step * timeScale;
             unscaledTime += step;
             realtimeSinceStartup += step;
-            time += deltaTime;
+            timeAsDouble += deltaTime;
             timeSinceLevelLoad += deltaTime;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+            timeAsDouble = 0;
+            deltaTime = unscaledDeltaTime = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

@@ -20,6 +20,7 @@ namespace Game.Tests.Infrastructure
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Runner.Reset();
+            Localization.CurrentLanguage = "en";
         }
 
         /// <summary>Loads a scene through its registered builder (the frame it is built in runs too).</summary>

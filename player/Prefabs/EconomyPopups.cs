@@ -1,0 +1,162 @@
+// Builds the economy popups whose prefab holds more than blank placeholders: the capsule item popup (hero tile with
+// stars, item and gem groups), the daily reward popup (three capsules, the video button hidden at first), the rate-me
+// popup (five stars), the training-skip, character-unlock and internet-check popups (their buttons wired to their handlers).
+using System;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Prefabs
+{
+    public static class EconomyPopups
+    {
+        public static void Register()
+        {
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(RewardCapsuleItemPopup)), RewardCapsuleItem);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(DailyRewardPopup)), DailyReward);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(RateMePopup)), RateMe);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(TrainingSkipPopup)), TrainingSkip);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(CharacterUnlockPopup)), CharacterUnlock);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(InternetCheckPopup)), InternetCheck);
+        }
+
+        private static GameObject RewardCapsuleItem()
+        {
+            GameObject root = Root<RewardCapsuleItemPopup>(out RewardCapsuleItemPopup popup, "Popup.RewardCapsule.Title");
+            GameObject item = B.Object("Item", root), gem = B.Object("Gem", root);
+            B.Set(popup,
+                ("energyIcon", Icon("Energy")), ("healIcon", Icon("Heal")), ("plutoniumIcon", Icon("Plutonium")),
+                ("characterButton", MainMenuWidgets.CharacterButton("Hero", root)),
+                ("rewardItemGroup", item),
+                ("gemGroup", gem),
+                ("generalRewardIcon", B.Child<Image>(item, "Icon")),
+                ("generalRewardAmount", B.Child<TextMeshProUGUI>(item, "Amount")),
+                ("gemRewardAmount", B.Child<TextMeshProUGUI>(gem, "Gems")),
+                ("acceptButton", Labelled(B.Child<Button>(root, "Accept"), "UI.Button.OK")));
+            return Done(root);
+        }
+
+        private static GameObject DailyReward()
+        {
+            GameObject root = Root<DailyRewardPopup>(out DailyRewardPopup popup, "Popup.DailyReward.Title");
+            GameObject capsules = B.Object("Capsules", root);
+            for (int i = 0; i < 3; i++)
+                Labelled(Tap(capsules, "Capsule" + (i + 1), popup, nameof(DailyRewardPopup.CapsuleButtonAction), i), "Popup.DailyReward.Open");
+            GameObject video = Labelled(Tap(root, "Video", popup, nameof(DailyRewardPopup.VideoButtonAction)), "Popup.DailyReward.Video").gameObject;
+            video.SetActive(false);
+            B.Set(popup,
+                ("rewardCapsuleGroup", B.Add<CanvasGroup>(capsules)),
+                ("videoButton", video),
+                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+            return Done(root);
+        }
+
+        private static GameObject RateMe()
+        {
+            GameObject root = Root<RateMePopup>(out RateMePopup popup, "Popup.RateMe.Title");
+            GameObject stars = B.Object("Stars", root);
+            Sprite enabled = Icon("StarOn"), disabled = Icon("StarOff");
+            for (int i = 1; i <= 5; i++)
+                B.Add<Image>(Tap(stars, "Star" + i, popup, nameof(RateMePopup.SetActiveStarCount), i).gameObject, ("m_Sprite", enabled));
+            B.Set(popup,
+                ("starHolder", stars.transform),
+                ("enabledStarGraphic", enabled),
+                ("disabledStarGraphic", disabled),
+                ("androidGameURI", "market://details?id=game"),
+                ("iosGameURI", "itms-apps://itunes.apple.com/app/game"),
+                ("acceptButton", Labelled(B.Child<Button>(root, "Accept"), "Popup.RateMe.Accept")),
+                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "Popup.RateMe.Later")));
+            return Done(root);
+        }
+
+        private static GameObject TrainingSkip()
+        {
+            GameObject root = Root<TrainingSkipPopup>(out TrainingSkipPopup popup, "Popup.TrainingSkip.Title");
+            Labelled(Tap(root, "SkipPartial", popup, nameof(TrainingSkipPopup.SkipPartialButtonAction)), "Popup.TrainingSkip.Video");
+            B.Set(popup,
+                ("skipFullButton", Labelled(Tap(root, "SkipFull", popup, nameof(TrainingSkipPopup.SkipFullRequestAction)), "Popup.TrainingSkip.Gems")),
+                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+            return Done(root);
+        }
+
+        private static GameObject CharacterUnlock()
+        {
+            GameObject root = Root<CharacterUnlockPopup>(out CharacterUnlockPopup popup, "Popup.CharacterUnlock.Title");
+            B.Set(popup,
+                ("inGameBuyButton", Labelled(Tap(root, "GemBuy", popup, nameof(CharacterUnlockPopup.InGameBuyAction)), "Popup.CharacterUnlock.Gems")),
+                ("realBuyButton", Labelled(Tap(root, "RealBuy", popup, nameof(CharacterUnlockPopup.RealBuyAction)), "Popup.CharacterUnlock.Real")),
+                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+            return Done(root);
+        }
+
+        private static GameObject InternetCheck()
+        {
+            GameObject root = Root<InternetCheckPopup>(out InternetCheckPopup popup, "Popup.InternetCheck.Title");
+            Labelled(Tap(root, "Retry", popup, nameof(InternetCheckPopup.RetryButtonAction)), "Popup.InternetCheck.Retry");
+            return Done(root);
+        }
+
+        // The popup object: its Animator ("Shown"), CanvasGroup and component, as PopupManagerPrefab.Generic makes it, and its title.
+        private static GameObject Root<T>(out T popup, string titleKey) where T : Popup
+        {
+            GameObject root = B.Object(typeof(T).Name);
+            popup = B.Add<T>(root, ("popupPanelAnimator", root.AddComponent<Animator>()));
+            Label(B.Object("Title", root), titleKey);
+            return root;
+        }
+
+        private static Button Labelled(Button button, string key)
+        {
+            Label(button.gameObject, key);
+            return button;
+        }
+
+        // A text showing the key's text in the current language.
+        private static void Label(GameObject go, string key)
+        {
+            B.Add<TextMeshProUGUI>(go);
+            B.Add<LocalizedText>(go, ("originalKey", key));
+        }
+
+        private static GameObject Done(GameObject root)
+        {
+            B.FillPlaceholders(root);
+            return root;
+        }
+
+        private static Sprite Icon(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        private static Button Tap(GameObject parent, string name, Component target, string method, int? argument = null)
+        {
+            Button button = B.Child<Button>(parent, name);
+            B.Add<PrefabButtonCall>(button.gameObject, ("target", target), ("method", method),
+                ("hasArgument", argument.HasValue), ("argument", argument ?? 0));
+            return button;
+        }
+    }
+
+    /// <summary>
+    /// A Button's onClick call as a prefab stores it (target, method, int argument): kept by Instantiate with the
+    /// target pointing into the copy, and added to the Button's listeners when the copy wakes.
+    /// </summary>
+    public class PrefabButtonCall : MonoBehaviour
+    {
+        [SerializeField] private Component target;
+        [SerializeField] private string method;
+        [SerializeField] private bool hasArgument;
+        [SerializeField] private int argument;
+
+        private void Awake()
+        {
+            MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null,
+                hasArgument ? new[] { typeof(int) } : Type.EmptyTypes, null);
+            GetComponent<Button>().onClick.AddListener(() => info.Invoke(target, hasArgument ? new object[] { argument } : null));
+        }
+    }
+}

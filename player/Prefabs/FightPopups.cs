@@ -1,0 +1,120 @@
+// Builds the popups of the fight modes whose prefab holds more than blank placeholders: the pause popup (resume,
+// options, leave), the story, versus and survival end popups (their buttons; survival's three team portraits in the
+// win group), and the no-items and insufficient-energy popups (their video and shop buttons).
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Prefabs
+{
+    public static class FightPopups
+    {
+        public static void Register()
+        {
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(PauseGamePopup)), Pause);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(StoryModeEndPopup)), StoryEnd);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(VersusModeEndPopup)), VersusEnd);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(SurvivalModeEndPopup)), SurvivalEnd);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(NoItemsPopup)), NoItems);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(InsufficientEnergyPopup)), InsufficientEnergy);
+        }
+
+        // Resume is the popup's close button (its closing resumes the game).
+        private static GameObject Pause()
+        {
+            GameObject root = Root(out PauseGamePopup popup, "Popup.Pause.Title");
+            B.Set(popup, ("closeButton", Labelled(B.Child<Button>(root, "ResumeButton"), "UI.Button.Resume")));
+            Tap(root, "OptionsButton", popup, nameof(PauseGamePopup.ShowOptionsPopup), "UI.Button.Options");
+            Tap(root, "LeaveButton", popup, nameof(PauseGamePopup.ReturnToMainMenu), "UI.Button.Leave");
+            return Done(root);
+        }
+
+        private static GameObject StoryEnd()
+        {
+            GameObject root = Root(out StoryModeEndPopup popup, null);
+            Tap(root, "ContinueButton", popup, nameof(StoryModeEndPopup.ContinueButtonAction), "UI.Button.Continue");
+            return Done(root);
+        }
+
+        private static GameObject VersusEnd()
+        {
+            GameObject root = Root(out VersusModeEndPopup popup, null);
+            B.Set(popup,
+                ("repeatButton", Tap(root, "RetryButton", popup, nameof(VersusModeEndPopup.RetryButtonAction), "UI.Button.Retry")),
+                ("charactersButton", Tap(root, "CharactersButton", popup, nameof(VersusModeEndPopup.CharacterButtonAction), "UI.Button.Characters")));
+            Tap(root, "MainMenuButton", popup, nameof(VersusModeEndPopup.MainMenuButtonAction), "UI.Button.ReturnToMain");
+            return Done(root);
+        }
+
+        // The win group shows the team: a portrait with a health bar for each of the three fighters.
+        private static GameObject SurvivalEnd()
+        {
+            GameObject root = Root(out SurvivalModeEndPopup popup, null);
+            GameObject win = B.Object("WinGroup", root);
+            CharacterPortrait[] portraits = new CharacterPortrait[3];
+            for (int i = 0; i < portraits.Length; i++) portraits[i] = B.Child<CharacterPortrait>(win, "Fighter" + (i + 1));
+            B.Set(popup,
+                ("winGroup", B.Add<CanvasGroup>(win)),
+                ("defeatGroup", B.Add<CanvasGroup>(B.Object("DefeatGroup", root))),
+                ("characterPortraits", portraits),
+                ("continueButton", Tap(root, "ContinueButton", popup, nameof(SurvivalModeEndPopup.ContinueButtonAction), "UI.Button.Continue")));
+            Tap(root, "RetreatButton", popup, nameof(SurvivalModeEndPopup.RetreatButtonAction), "UI.Button.Retreat");
+            return Done(root);
+        }
+
+        private static GameObject NoItems()
+        {
+            GameObject root = Root(out NoItemsPopup popup, null);
+            Tap(root, "VideoButton", popup, nameof(NoItemsPopup.GoToShopButtonAction), "UI.Button.WatchVideo");
+            B.Set(popup, ("closeButton", Labelled(B.Child<Button>(root, "CloseButton"), "UI.Button.Back")));
+            return Done(root);
+        }
+
+        // Accepting goes to the shop (FightManager listens); the video gives energy.
+        private static GameObject InsufficientEnergy()
+        {
+            GameObject root = Root(out InsufficientEnergyPopup popup, "Popup.InsufficientEnergy.Title");
+            B.Set(popup,
+                ("acceptButton", Labelled(B.Child<Button>(root, "ShopButton"), "UI.Button.Shop")),
+                ("closeButton", Labelled(B.Child<Button>(root, "CloseButton"), "UI.Button.Back")));
+            Tap(root, "VideoButton", popup, nameof(InsufficientEnergyPopup.VideoButtonAction), "UI.Button.WatchVideo");
+            return Done(root);
+        }
+
+        // The popup object as PopupManagerPrefab.Generic makes it (Animator with "Shown", CanvasGroup, component), and its title.
+        private static GameObject Root<T>(out T popup, string titleKey) where T : Popup
+        {
+            GameObject root = B.Object(typeof(T).Name);
+            popup = B.Add<T>(root, ("popupPanelAnimator", root.AddComponent<Animator>()));
+            if (titleKey != null) Label(B.Object("Title", root), titleKey);
+            return root;
+        }
+
+        // A button calling the popup's public handler, kept through Instantiate.
+        private static GameObject Tap(GameObject parent, string name, Component target, string method, string key)
+        {
+            Button button = Labelled(B.Child<Button>(parent, name), key);
+            B.Add<PrefabButtonCall>(button.gameObject, ("target", target), ("method", method));
+            return button.gameObject;
+        }
+
+        private static Button Labelled(Button button, string key)
+        {
+            Label(button.gameObject, key);
+            return button;
+        }
+
+        private static void Label(GameObject go, string key)
+        {
+            B.Add<TextMeshProUGUI>(go);
+            B.Add<LocalizedText>(go, ("originalKey", key));
+        }
+
+        // Texts and the rest: blank placeholders named by their field.
+        private static GameObject Done(GameObject root)
+        {
+            B.FillPlaceholders(root);
+            return root;
+        }
+    }
+}

@@ -1,0 +1,74 @@
+// Builds the persistent "PopupManager" prefab: its canvas and one prefab "Popups/<TypeName>" for every popup type of the game.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Prefabs
+{
+    public static class PopupManagerPrefab
+    {
+        public const string Name = "PopupManager";
+
+        /// <summary>Every concrete Popup subclass of the game, by name (ShowPopup&lt;T&gt; takes the first prefab carrying a T).</summary>
+        public static readonly Type[] PopupTypes = typeof(Popup).Assembly.GetTypes()
+            .Where(t => typeof(Popup).IsAssignableFrom(t) && t != typeof(Popup) && !t.IsAbstract)
+            .OrderBy(t => t.Name, StringComparer.Ordinal).ToArray();
+
+        public static string Path(Type popupType) => "Popups/" + popupType.Name;
+
+        public static void Register() => Engine.RegisterPrefab(Name, Build);
+
+        /// <summary>A generic popup prefab for each popup type whose "Popups/&lt;TypeName&gt;" no other builder registered.</summary>
+        public static void RegisterFallbacks()
+        {
+            foreach (Type type in PopupTypes)
+                if (Resources.Load<GameObject>(Path(type)) == null)
+                    Engine.RegisterPrefab(Path(type), () => Generic(type));
+        }
+
+        public static GameObject Build()
+        {
+            GameObject root = B.Object(Name);
+            GameObject canvas = B.Object("Canvas", root);
+            B.Add<PopupManager>(root,
+                ("childCanvas", B.Add<Canvas>(canvas)),
+                ("popupWindowPrefabs", PopupTypes.Select(t => Resources.Load<GameObject>(Path(t)))
+                    .Where(go => go != null).Select(go => go.GetComponent<Popup>()).ToList()));
+            return root;
+        }
+
+        /// <summary>
+        /// A popup object: CanvasGroup, the Animator whose "Shown" it drives, the popup component, one button per public
+        /// "...ButtonAction" handler of its type (named without "Action", e.g. "LocalModeButton"), menu character tiles for
+        /// its CharacterButton fields, and blank placeholders for the rest. A popup with such handlers gets no accept/close
+        /// buttons (its own buttons decide), but InsufficientEnergyPopup, whose accept leads to the shop.
+        /// </summary>
+        public static GameObject Generic(Type type)
+        {
+            GameObject go = B.Object(type.Name);
+            Animator animator = go.AddComponent<Animator>();
+            Popup popup = (Popup)go.AddComponent(type);
+            B.Set(popup, ("popupPanelAnimator", animator));
+            MethodInfo[] handlers = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(m => m.Name.EndsWith("ButtonAction") && m.ReturnType == typeof(void) && m.GetParameters().Length == 0).ToArray();
+            foreach (MethodInfo handler in handlers)
+                B.Add<PrefabButtonCall>(B.Child<Button>(go, handler.Name.Substring(0, handler.Name.Length - "Action".Length)).gameObject,
+                    ("target", popup), ("method", handler.Name));
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (field.FieldType == typeof(CharacterButton) && (CharacterButton)field.GetValue(popup) == null)
+                    field.SetValue(popup, MainMenuWidgets.CharacterButton(field.Name, go));
+            B.FillPlaceholders(go);
+            if (handlers.Length > 0 && type != typeof(InsufficientEnergyPopup))
+                foreach (string field in new[] { "acceptButton", "closeButton" })
+                {
+                    FieldInfo info = typeof(Popup).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+                    UnityEngine.Object.DestroyImmediate(((Button)info.GetValue(popup)).gameObject);
+                    info.SetValue(popup, null);
+                }
+            return go;
+        }
+    }
+}

@@ -1,0 +1,396 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ControlFreak2;
+using Extensions.System;
+using Extensions.UnityEngine;
+using Game.Tests.Infrastructure;
+using Player;
+using PriledexSystem;
+using TapjoyUnity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 9: the remaining jobs, and the rules they rest on.</summary>
+    public class MiscTests : GameTest
+    {
+        private static GameManager Game => Singleton<GameManager>.Instance;
+
+        // Job 2, and its rules: a file:// bundle is downloaded once into the cache (named by its address), then read from there;
+        // a missing bundle (a cache miss that cannot download) or asset fails the fight preparation with the load error.
+        [Fact]
+        public void BundleDefinitionsPrepareTheFightFromTheCache_AndAMissingBundleOrAssetFailsIt()
+        {
+            string bundle = Path.Combine(DataDir, "heroes.bundle"), uri = new Uri(bundle).AbsoluteUri;
+            File.WriteAllText(bundle, "{\"Blaze\": {\"characterPrefab\": \"Models/Nova\"}}");
+            var outcomes = new List<string>();
+            Game.FightManager.OnFightPreparationReady += () => outcomes.Add("ready");
+            Game.FightManager.OnFightPreparationFail += outcomes.Add;
+            BundlePath(0, uri, "Blaze");
+            BundlePath(2, uri + ".missing", "Titan");
+            BundlePath(3, uri, "ShadowFox");
+
+            Assert.Equal("ready", Fight(0, outcomes));
+            Assert.Equal("Nova", Game.CharacterManager.GetCharacter(0).CharacterDefinition.characterPrefab.name);   // the bundle's
+            Assert.True(File.Exists(Path.Combine(DataDir, "cache", uri.SHA256AsString())));
+            File.Delete(bundle);
+            Assert.EndsWith("'ShadowFox' from bundle at uri '" + uri + "' was not loaded. Error message: The asset was not found inside the bundle.", Fight(3, outcomes));
+            Assert.StartsWith("One of the characters was not loaded. Unable to download character definition. [DynamicAssetManager] The asset 'Titan'", Fight(2, outcomes));
+            Assert.Single(Directory.GetFiles(Path.Combine(DataDir, "cache")));
+        }
+
+        // Job 2: BundleDownloader loads every character and stage definition in turn, with its progress, or stops at a failure.
+        [Fact]
+        public void BundleDownloaderLoadsEveryDefinition_OrFails()
+        {
+            BundleDownloader downloader = new GameObject("BundleDownloader").AddComponent<BundleDownloader>();
+            int successes = 0, failures = 0;
+            downloader.OnLoadSuccess += () => successes++;
+            downloader.OnLoadFail += () => failures++;
+            downloader.StartLoad();
+            RunUntil(() => downloader.IsDone);
+            Assert.True(downloader.IsDone && !downloader.IsFail);
+            Assert.Equal(("100%", 1, 0), (downloader.Percentage, successes, failures));
+
+            BundlePath(5, new Uri(Path.Combine(DataDir, "missing.bundle")).AbsoluteUri, "Granite");
+            downloader.StartLoad();
+            RunUntil(() => downloader.IsDone);
+            Assert.True(downloader.IsDone && downloader.IsFail);
+            Assert.Equal(1, failures);
+        }
+
+        // Job 3, and its rules: a charge every interval up to the chargeable maximum, saved, and time away credited at the next start.
+        [Fact]
+        public void RealtimeResourcesChargeUpToTheirCap_AndAreCreditedForTimeAway()
+        {
+            RealtimeResourceManager manager = Game.GetComponentInChildren<RealtimeResourceManager>();
+            B.Set(manager.GetResource("Energy"), ("currentValue", 8), ("secondsToCharge", 100));
+            Assert.Equal("1:40", manager.GetChargingTimeText("Energy"));
+            RunSeconds(105);   // a tick a second (the first frame after each second)
+            Assert.Equal(9, manager.GetCurrentValue("Energy"));
+            Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 594, 599);
+            B.Set(manager.GetResource("Energy"), ("secondsToCharge", 10));
+            RunSeconds(15);
+            Assert.Equal(10, manager.GetCurrentValue("Energy"));
+            Assert.Equal("", manager.GetChargingTimeText("Energy"));   // full: no more charging
+
+            // Saved as the game ends; the next start, 1300 s later, credits two charges from 7 and 100 s of the third.
+            B.Set(manager.GetResource("Energy"), ("currentValue", 7));
+            PlayerPrefs.SetString("RealtimeResourceManager.LastValidTimestamp", (DateTime.Now.ToUnixSeconds() - 1300).ToString());
+            Runner.Reset();
+            manager = Game.GetComponentInChildren<RealtimeResourceManager>();
+            Assert.Equal(9, manager.GetCurrentValue("Energy"));
+            Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 100, 102);
+        }
+
+        // Job 4: the time request answers from the local-time fallback, OnTimeRetrieved first, then the callback.
+        [Fact]
+        public void TimeRequestAnswersWithLocalTime_ThroughTheEventAndTheCallback()
+        {
+            var answers = new List<string>();
+            Game.TimeManager.OnTimeRetrieved += result => answers.Add("event");
+            Game.TimeManager.RequestTimeWithCallback(result =>
+            {
+                answers.Add("callback");
+                Assert.False(result.IsFromNetwork);
+                Assert.InRange((DateTime.UtcNow - result.AsDateTime).TotalSeconds, 0, 5);
+            });
+            RunSeconds(0.5f);
+            Assert.Equal(new[] { "event", "callback" }, answers);
+        }
+
+        // Job 5: a screenshot of the screen's size, deleting the data, and quitting.
+        [Fact]
+        public void GameManagerTakesAScreenshotDeletesTheDataAndQuits()
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            Directory.CreateDirectory(Path.Combine(DataDir, "Pictures"));
+            Environment.SetEnvironmentVariable("HOME", DataDir);
+            try
+            {
+                Assert.NotNull(Game);
+                Assert.Equal("", Do("GameManager TakeScreenshot"));
+                RunFrames(1);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", home);
+            }
+            byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(DataDir, "Pictures"), "Screenshot 1920x1080 *.png").Single());
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+            Assert.Equal((1920, 1080), (BigEndian(png, 16), BigEndian(png, 20)));
+
+            PlayerPrefs.SetInt("Something", 1);
+            Do("GameManager DeleteData");
+            Assert.False(PlayerPrefs.HasKey("Something"));
+            Do("GameManager ExitApplication");
+            Assert.True(Engine.QuitRequested);
+        }
+
+        // Job 6: the testing scene: two characters and the stage picked, then the fight scene by index 2; host and join pick one.
+        [Fact]
+        public void TestingSelectionPicksCharactersAndStage_ThenLoadsTheFightScene()
+        {
+            LoadScene("TestingSelection");
+            Do("press Normal");
+            RunFrames(1);
+            Assert.Equal("", Do("CharacterButton#0 CallEvent"));
+            Do("CharacterButton#4 CallEvent");
+            RunFrames(1);
+            Assert.Contains("StageSelection", ActivePanels());
+            Do("press Stage0");
+            RunFrames(20);
+            Assert.Equal("UFETrainingRoom", ActiveScene);
+            Assert.NotNull(Game.FightManager.PlayerGameCharacter.CharacterDefinition);
+            Assert.NotNull(Game.FightManager.FoeGameCharacter.CharacterDefinition);
+            Assert.Equal(PlayMode.Versus, Game.gameMode);
+
+            LoadScene("TestingSelection");
+            Do("press Join");
+            RunFrames(1);
+            Assert.True(Find<Toggle>().isOn);
+            Assert.Null(GameObject.Find("PlayerTwo"));
+            Do("CharacterButton#7 CallEvent");
+            RunFrames(1);
+            Assert.Contains("StageSelection", ActivePanels());
+            Assert.Equal((PlayMode.Online, false), (Game.gameMode, Game.isNetworkHost));
+        }
+
+        // Job 6: CustomHost and CustomClient (placed nowhere the player builds), over loopback: the client finds the host's
+        // broadcast (its fighter), both load the other's fighter into UFE's second slot, the host answers "Ready", the client joins.
+        [Fact]
+        public void CustomHostAndClientExchangeFighters()
+        {
+            GlobalInfo config = ScriptableObject.CreateInstance<GlobalInfo>();
+            config.characters = new[] { ScriptableObject.CreateInstance<CharacterInfo>(), ScriptableObject.CreateInstance<CharacterInfo>() };
+            UFE.Initialize(config);
+            var outcomes = new List<string>();
+            Game.FightManager.OnFightPreparationReady += () => outcomes.Add("ready");
+            Fight(1, outcomes);
+            CustomClient client = Peer<CustomClient>("0");
+            CustomHost host = Peer<CustomHost>("3");
+            FieldInfo ready = typeof(CustomClient).GetField("hostIsReady", BindingFlags.NonPublic | BindingFlags.Instance);
+            RunUntil(() => (bool)ready.GetValue(client));
+            Assert.NotNull(config.characters[1].characterPrefab);
+            Assert.Equal(GameMode.NetworkGame, UFE.gameMode);
+        }
+
+        // Job 7: the debug overlays the testing scene makes from their prefabs, and GymChecker's label.
+        [Fact]
+        public void DebugOverlaysShowTheFrameRateTheLastLogLinesAndTheTrainingEnd()
+        {
+            LoadScene("TestingSelection");
+            Game.PersistentData.timestampToCompleteTraining = 1234567;
+            for (int i = 1; i <= 10; i++) Debug.Log("line " + i);
+            RunSeconds(2);
+            string screen = Screen();
+            Assert.Contains("FPS: FPS: 30.00", screen);
+            Assert.Contains("Log: line 9 /  / Log: line 10", screen);
+            Assert.DoesNotContain("line 2 /", screen);
+            Assert.Contains("GymChecker: 1234567", screen);
+        }
+
+        // Job 8: the small behaviours, each on an object of a small scene, over frames.
+        [Fact]
+        public void SmallBehavioursMoveWhatTheyShould()
+        {
+            Transform rotate = Place<AutoRotate>(("revolutionsPerSecond", new Vector3(0, 0.25f, 0))).transform;
+            Transform oscillate = Place<AutoOscillate>(("axis", TransformAxis.Z), ("amplitude", 10f), ("frequency", Mathf.PI)).transform;
+            Transform sine = Place<AutoPositionSine>(("axis", TransformAxis.Y), ("amplitude", 2f), ("frequency", Mathf.PI), ("centerPosition", 1f)).transform;
+            Transform perlin = Place<AutoPerlinPosition>(("amplitude", 3f)).transform;
+            Transform noise = Place<NoisePosition>(("submovementAmplitude", 0.5f)).transform;
+            RectTransform fixer = (RectTransform)Place<PositionFixer>().transform;
+            fixer.sizeDelta = new Vector2(float.NaN, 1);
+            fixer.anchoredPosition3D = new Vector3(float.NaN, 0, 0);
+            CFX_AutoStopLoopedEffect effect = Place<CFX_AutoStopLoopedEffect>(("effectDuration", 1f));
+            CFX_Demo_Translate translate = effect.gameObject.AddComponent<CFX_Demo_Translate>();
+            GameObject apple = Place<ShowInAppleDevices>().gameObject;
+
+            var positions = new HashSet<Vector3>();
+            for (int i = 0; i < 15; i++)
+            {
+                RunFrames(1);
+                positions.Add(noise.localPosition);
+                Assert.InRange(noise.localPosition.magnitude, 0, 0.5f);
+                Assert.InRange(perlin.position.x, 0, 3);
+            }
+            Assert.True(positions.Count > 10 && positions.All(p => p.z == 0));
+            Assert.Equal(45f, rotate.eulerAngles.y, 1);          // 0.25 turns a second, for 0.5 s
+            Assert.Equal(10f, oscillate.eulerAngles.z, 1);       // 10 sin(pi * 0.5)
+            Assert.Equal(3f, sine.position.y, 2);                // 1 + 2 sin(pi * 0.5)
+            Assert.Equal((new Vector2(2544, 0), Vector3.zero), (fixer.sizeDelta, fixer.anchoredPosition3D));
+            Assert.False(apple.activeSelf);
+            Assert.True(effect.GetComponent<ParticleSystem>().isPlaying && translate.enabled);
+            RunSeconds(0.6f);
+            Assert.False(effect.GetComponent<ParticleSystem>().isPlaying || translate.enabled);
+
+            ChildEnabler stars = Place<ChildEnabler>();
+            for (int i = 0; i < 4; i++) new GameObject("Star" + i).transform.SetParent(stars.transform, false);
+            stars.SetEnabledChildCount(2);
+            Assert.Equal(new[] { true, true, false, false }, stars.transform.Cast<Transform>().Select(t => t.gameObject.activeSelf));
+
+            TouchButtonSpriteAnimator button = new GameObject("Button").AddComponent<TouchButtonSpriteAnimator>();
+            Place<ControlFreakButtonAdapter>(("buttonAnimator", button)).ButtonEnabled = false;
+            Color[] colors = (Color[])typeof(TouchButtonSpriteAnimator).GetField("stateColors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(button);
+            Assert.Equal(new Color(0.75f, 0.75f, 0.75f, 0.25f), colors[0]);
+        }
+
+        // Job 8: the pages of a CanvasGroupSwitcher (the shop's) cross-fade.
+        [Fact]
+        public void CanvasGroupSwitcherCrossFadesItsPages()
+        {
+            GameObject pages = new GameObject("Pages");
+            pages.SetActive(false);
+            CanvasGroup[] groups = Enumerable.Range(0, 3).Select(i => B.Child<CanvasGroup>(pages, "Page" + i)).ToArray();
+            CanvasGroupSwitcher switcher = pages.AddComponent<CanvasGroupSwitcher>();
+            var switched = new List<int>();
+            pages.SetActive(true);
+            switcher.OnCanvasGroupSwitched += switched.Add;
+            Assert.Equal(new[] { 1f, 0f, 0f }, groups.Select(g => g.alpha));
+
+            switcher.SwitchToCanvasGroup(2, 0.5f);
+            RunSeconds(0.25f);
+            Assert.InRange(groups[2].alpha, 0.3f, 0.7f);
+            Assert.False(groups[2].interactable || groups[0].interactable);
+            RunSeconds(0.5f);
+            Assert.Equal(new[] { 0f, 0f, 1f }, groups.Select(g => g.alpha));
+            Assert.True(groups[2].interactable);
+            Assert.Equal((2, "2"), (switcher.ActiveIndex, string.Join(",", switched)));
+            switcher.SwitchToCanvasGroup(1);
+            Assert.Equal(new[] { 0f, 1f, 0f }, groups.Select(g => g.alpha));
+        }
+
+        // Job 9: CSV quoting and rows.
+        [Fact]
+        public void CsvSplitsRowsAndKeepsQuotedCommas()
+        {
+            CsvData csv = new CsvData("Key,en\nA,\"one, two\",x\n\n\"q\",\"a,b,c\"");
+            Assert.Equal(4, csv.Count);
+            Assert.Equal(new[] { "A", "one, two", "x" }, csv[1]);
+            Assert.Equal(new[] { "" }, csv[2]);
+            Assert.Equal(new[] { "q", "a,b,c" }, csv[3]);
+            Assert.Equal(new[] { "a", "b" }, new CsvRow("a;b", ';'));
+        }
+
+        // Job 9: the vector, array and animator extensions and the attributes.
+        [Fact]
+        public void LibraryExtensionsAndAttributes()
+        {
+            Assert.Equal(new Vector2(1, -1), new Vector2(3, -4).ClampComponents(1, -1));
+            Vector2 turned = new Vector2(1, 0).Rotate(90);
+            Assert.Equal((0f, 1f), ((float)Math.Round(turned.x, 4), (float)Math.Round(turned.y, 4)));
+            Assert.Equal(new Vector2(0, -1), new Vector2(1, 0).Rotate90CW());
+            Assert.Equal(new Vector3(0, 2, 0), new Vector3(3, 2, 0).RejectTo(Vector3.right));
+            Assert.Equal(new Vector2(0, 0), new Vector2(2, 5).ProjectTo(Vector2.zero));
+
+            int[] numbers = { 1 };
+            ArrayUtil.Append(ref numbers, 2);
+            Assert.Equal(new[] { 1, 2 }, numbers);
+            Assert.Equal("hé", new byte[] { 0x68, 0xC3, 0xA9 }.ToString(StringExtensions.EncodingTypes.UTF8));
+
+            Animator animator = new GameObject("Back").AddComponent<Animator>();
+            animator.SetTrigger("Open");
+            animator.SetBool("Shown", true);
+            Assert.True(animator.HasParameter("Open") && animator.HasBool("Shown") && !animator.HasBool("Open"));
+
+            // [Prefab] names the prefab a singleton is made from, and keeps it across scenes.
+            LogManager log = Singleton<LogManager>.Instance;
+            Assert.Equal("LogManager", log.gameObject.name);
+            Assert.NotNull(log.GetComponentInChildren<Text>());
+        }
+
+        // Job 10: Tapjoy's scene hooks and the ads adapter's initialization through the ads stand-in.
+        [Fact]
+        public void TapjoyInitializesThroughTheAdsManager()
+        {
+            Place<TapjoyUnity.Internal.TapjoyUnityInit>();
+            Assert.Equal(1, TapjoyUnity.Internal.UnityCompat.UnityDependency.sceneCount());
+
+            TapjoyAdapter tapjoy = Game.GetComponentInChildren<TapjoyAdapter>();
+            string reward = null;
+            tapjoy.OnRewardObtain += id => reward = id;
+            Game.AdsManager.Initialize();
+            RunFrames(10);
+            Assert.True(tapjoy.IsInitialized && Tapjoy.IsConnected && tapjoy.IsRewardedVideoReady);
+            tapjoy.ShowRewardedVideo("dailyreward");
+            RunFrames(1);
+            Assert.Equal("dailyreward", reward);
+        }
+
+        // Job 1: back in the menu after 600 s of play a guest is asked to connect; the richer account save wins; a broken one fails.
+        [Fact]
+        public void GuestIsAskedToConnect_TheRicherSaveIsKept_AndAFailureIsShown()
+        {
+            PlayerPrefs.SetInt(Preloader.authModeKey, 0);
+            var cloud = new PersistentData { gems = 5, unlockedCharacters = Enumerable.Range(0, 6).Select(id => new PersistentCharacterData(id)).ToArray() };
+            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", JsonUtility.ToJson(cloud));
+            LoadScene("MainMenu");
+            RunSeconds(601);
+            Assert.DoesNotContain("YesNoPopup", Screen());
+            LoadScene("MainMenu");   // the menu again, after 600 s of play
+            RunFrames(1);
+            Assert.Contains("Keep your progress", Screen());
+            Do("YesNoPopup AcceptButtonAction");
+            Assert.Contains("Connecting.", Screen());
+            RunSeconds(1);
+            Assert.Contains("Your progress is now saved to your account.", Screen());
+            Assert.Equal(6, Game.PersistentData.unlockedCharacters.Length);
+            Assert.Equal(1, PlayerPrefs.GetInt(Preloader.authModeKey));
+
+            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", "{ broken");
+            Do("SwitchToAuthManager Switch");
+            RunSeconds(1);
+            Assert.Contains("Could not connect.", Screen());
+        }
+
+        // Frames until the condition holds, leaving time to the background downloads (WWW).
+        private void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(1);
+                RunFrames(1);
+            }
+        }
+
+        private string Fight(int character, List<string> outcomes)
+        {
+            int count = outcomes.Count;
+            Game.FightManager.RequestFight(character, 1, 0);
+            RunUntil(() => outcomes.Count > count);
+            return outcomes.Last();
+        }
+
+        private static void BundlePath(int character, string uri, string asset) =>
+            Game.CharacterManager.GetCharacter(character).DefinitionPath.androidResourcePath = new ResourcePath(ResourceLocation.AssetBundle, uri, asset);
+
+        private static T Peer<T>(string fighter) where T : Component
+        {
+            GameObject go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            go.AddComponent<CustomNetworkDiscovery>().broadcastData = fighter;
+            T peer = go.AddComponent<T>();
+            go.SetActive(true);
+            return peer;
+        }
+
+        // A component on a new object of the scene, its fields set before its Awake, as a scene holds it.
+        private static T Place<T>(params (string, object)[] fields) where T : Component
+        {
+            GameObject go = B.Object(typeof(T).Name);
+            go.SetActive(false);
+            T component = B.Add<T>(go, fields);
+            go.SetActive(true);
+            return component;
+        }
+
+        private static string ActivePanels() => string.Join(",", UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Select(g => g.name));
+
+        private static int BigEndian(byte[] bytes, int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
+    }
+}
