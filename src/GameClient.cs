@@ -65,6 +65,7 @@ public class GameClient : MonoBehaviour
 
     networkClient = new NetworkClient();
     networkClient.RegisterHandler(MsgType.Connect, OnConnectedToHost);
+    networkClient.RegisterHandler(MsgType.Disconnect, OnDisconnectedFromHost);
     networkClient.RegisterHandler(100, OnReceivedHostReady);
   }
 
@@ -82,6 +83,7 @@ public class GameClient : MonoBehaviour
     if (networkClient != null)
     {
       networkClient.UnregisterHandler(MsgType.Connect);
+      networkClient.UnregisterHandler(MsgType.Disconnect);
       networkClient.UnregisterHandler(100);
 
       networkClient.Shutdown();
@@ -107,6 +109,11 @@ public class GameClient : MonoBehaviour
   {
     connectedToHost = true;
     OnHostConnect();
+  }
+
+  private void OnDisconnectedFromHost(NetworkMessage message)
+  {
+    OnHostDisconnect();
   }
 
   private void OnReceivedHostReady(NetworkMessage message)

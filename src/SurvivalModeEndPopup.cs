@@ -113,6 +113,7 @@ public class SurvivalModeEndPopup : Popup
     public void RetreatButtonAction()
     {
         Close();
+        GameManager.Instance.mainMenuInitialScreen = GameScreen.Main;
         SceneManager.LoadScene("MainMenu");
     }
 

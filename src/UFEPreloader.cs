@@ -98,6 +98,7 @@ public class UFEPreloader : MonoBehaviour
       messageBoxPopup.ButtonText = Localization.GetString("UI.Button.OK");
       messageBoxPopup.OnPopupClose += () => 
       {
+        GameManager.Instance.mainMenuInitialScreen = GameScreen.Main;
         SceneManager.LoadScene("MainMenu");
       };
     }

@@ -1,6 +1,7 @@
 // Builds the popups of the fight modes whose prefab holds more than blank placeholders: the pause popup (resume,
 // options, leave), the story, versus and survival end popups (their buttons; survival's three team portraits in the
-// win group), and the no-items and insufficient-energy popups (their video and shop buttons).
+// win group), the no-items and insufficient-energy popups (their video and shop buttons), and the heal and revive
+// questions of the story map, and the level-up popup (the character tile with its stars).
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +18,9 @@ namespace Player.Prefabs
             Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(SurvivalModeEndPopup)), SurvivalEnd);
             Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(NoItemsPopup)), NoItems);
             Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(InsufficientEnergyPopup)), InsufficientEnergy);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(LevelUpPopup)), LevelUp);
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(HealPopup)), () => Capsule<HealPopup>("Popup.Heal.Title"));
+            Engine.RegisterPrefab(PopupManagerPrefab.Path(typeof(RevivePopup)), () => Capsule<RevivePopup>("Popup.Revive.Title"));
         }
 
         // Resume is the popup's close button (its closing resumes the game).
@@ -78,6 +82,26 @@ namespace Player.Prefabs
                 ("acceptButton", Labelled(B.Child<Button>(root, "ShopButton"), "UI.Button.Shop")),
                 ("closeButton", Labelled(B.Child<Button>(root, "CloseButton"), "UI.Button.Back")));
             Tap(root, "VideoButton", popup, nameof(InsufficientEnergyPopup.VideoButtonAction), "UI.Button.WatchVideo");
+            return Done(root);
+        }
+
+        private static GameObject LevelUp()
+        {
+            GameObject root = Root(out LevelUpPopup popup, null);
+            B.Set(popup,
+                ("characterButton", MainMenuWidgets.CharacterButton("Character", root)),
+                ("levelText", B.Child<TextMeshProUGUI>(root, "Level")),
+                ("closeButton", Labelled(B.Child<Button>(root, "OkButton"), "UI.Button.OK")));
+            return Done(root);
+        }
+
+        // Using a capsule on a team member: yes (accept) or no (close).
+        private static GameObject Capsule<T>(string titleKey) where T : Popup
+        {
+            GameObject root = Root(out T popup, titleKey);
+            B.Set(popup,
+                ("acceptButton", Labelled(B.Child<Button>(root, "YesButton"), "UI.Button.Yes")),
+                ("closeButton", Labelled(B.Child<Button>(root, "NoButton"), "UI.Button.No")));
             return Done(root);
         }
 

@@ -19,7 +19,11 @@ namespace Player.Prefabs
 
         public static string Path(Type popupType) => "Popups/" + popupType.Name;
 
-        public static void Register() => Engine.RegisterPrefab(Name, Build);
+        public static void Register()
+        {
+            Engine.RegisterPrefab(Name, Build);
+            Engine.RegisterPrefab(Path(typeof(IdentityModePopup)), IdentityMode);
+        }
 
         /// <summary>A generic popup prefab for each popup type whose "Popups/&lt;TypeName&gt;" no other builder registered.</summary>
         public static void RegisterFallbacks()
@@ -38,6 +42,16 @@ namespace Player.Prefabs
                 ("popupWindowPrefabs", PopupTypes.Select(t => Resources.Load<GameObject>(Path(t)))
                     .Where(go => go != null).Select(go => go.GetComponent<Popup>()).ToList()));
             return root;
+        }
+
+        /// <summary>The save-mode choice of the first start: a title and a labelled button for each mode.</summary>
+        private static GameObject IdentityMode()
+        {
+            GameObject go = Generic(typeof(IdentityModePopup));
+            Scenes.MainMenu.Ui.Label(go, "Title", "Popup.IdentityMode.Title");
+            foreach (string mode in new[] { "LocalMode", "CloudMode" })
+                Scenes.MainMenu.Ui.Label(go.transform.Find(mode + "Button").gameObject, "Label", "Popup.IdentityMode." + mode);
+            return go;
         }
 
         /// <summary>

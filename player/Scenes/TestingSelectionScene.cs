@@ -33,8 +33,8 @@ namespace Player.Scenes
 
             CanvasGroup stages = Panel(canvas, "StageSelection", false);
             List<Button> stageButtons = new List<Button>();
-            for (int i = 0; i < Resources.Load<StageSet>("StageSet").Count; i++)
-                stageButtons.Add(B.Child<Button>(stages.gameObject, "Stage" + i));
+            foreach (GameStage stage in Resources.Load<StageSet>("StageSet").Stages)
+                stageButtons.Add(LabelledButton(stages.gameObject, "Stage" + stageButtons.Count, stage.Name));
 
             TestingSelectionScreen screen = B.Add<TestingSelectionScreen>(B.Object("TestingSelectionScreen", canvas),
                 ("characterSelectionScreen", characters), ("stageSelectionScreen", stages), ("onlineScreen", online),
@@ -44,9 +44,9 @@ namespace Player.Scenes
                 ("playerTwoLabel", playerTwoLabel), ("playerTwo", playerTwo),
                 ("stageButtons", stageButtons), ("onlineActive", onlineActive));
 
-            B.Child<Button>(online.gameObject, "Normal").onClick.AddListener(screen.NormalButton);
-            B.Child<Button>(online.gameObject, "Host").onClick.AddListener(screen.HostOnlineButton);
-            B.Child<Button>(online.gameObject, "Join").onClick.AddListener(screen.JoinOnlineButton);
+            LabelledButton(online.gameObject, "Normal", "Normal").onClick.AddListener(screen.NormalButton);
+            LabelledButton(online.gameObject, "Host", "Host").onClick.AddListener(screen.HostOnlineButton);
+            LabelledButton(online.gameObject, "Join", "Join").onClick.AddListener(screen.JoinOnlineButton);
             for (int i = 0; i < stageButtons.Count; i++)
             {
                 int index = i;
@@ -67,6 +67,13 @@ namespace Player.Scenes
             CanvasGroup group = B.Child<CanvasGroup>(canvas, name);
             group.gameObject.SetActive(shown);
             return group;
+        }
+
+        private static Button LabelledButton(GameObject parent, string name, string text)
+        {
+            Button button = B.Child<Button>(parent, name);
+            Label(button.gameObject, name, text);
+            return button;
         }
 
         private static GameObject Label(GameObject parent, string name, string text)

@@ -1,5 +1,6 @@
 // Stand-in for the Universal Fighting Engine's network mode: the host's and the joining player's engines, each in its own
-// process, link over TCP on 127.0.0.1 and pass each other what the hooks changed (life lost, rounds won), so both fight one fight.
+// process, link over TCP on 127.0.0.1 and pass each other what the hooks did (hits, blocks, moves, life, combos, rounds won),
+// so both fight one fight.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -29,6 +30,15 @@ public static partial class UFE
         OnGameEnds += (winner, loser) => {
             if (networkLink != null) networkLink.gameOver = true;
         };
+        OnHit += (hitBox, move, hitter) => Observed("H", hitter);
+        OnBlock += (hitBox, move, blocker) => Observed("B", blocker);
+        OnMove += (move, mover) => Observed("M", mover);
+    }
+
+    /// <summary>A hit, block or move made here goes to the other side as it happens (before the life it takes).</summary>
+    private static void Observed(string kind, CharacterInfo player)
+    {
+        if (networkLink != null && !networkLink.applying) networkLink.Send(kind, player.playerNum, 0);
     }
 
     /// <summary>
@@ -57,12 +67,14 @@ public static partial class UFE
     }
 
     /// <summary>
-    /// The link with the other side. Each frame it sends what the hooks changed here since the last frame
-    /// ("H round player lifeChange", "R round winner") and applies what came from the other side.
+    /// The link with the other side. Hits, blocks and moves made here go over as they happen ("H|B|M round player",
+    /// raised there as the same event); each frame the life lost, combos and rounds won here since the last frame
+    /// follow ("L round player lifeChange", "C round attacker hits", "R round winner"), and what came over is applied.
     /// </summary>
     private sealed class NetworkLink : MonoBehaviour
     {
         internal bool gameOver;
+        internal bool applying;
 
         private readonly ConcurrentQueue<string> inbox = new ConcurrentQueue<string>();
         private readonly List<string> outbox = new List<string>();
@@ -79,6 +91,7 @@ public static partial class UFE
         private int round;
         private float life1, life2;
         private int wins1, wins2;
+        private int combo1, combo2;
 
         internal void Open(string address)
         {
@@ -184,8 +197,10 @@ public static partial class UFE
         {
             // A new round (or game) refills life on both sides: nothing to pass on.
             if (config.currentRound == round) {
-                if (GetPlayer1().currentLifePoints != life1) Send("H", 1, GetPlayer1().currentLifePoints - life1);
-                if (GetPlayer2().currentLifePoints != life2) Send("H", 2, GetPlayer2().currentLifePoints - life2);
+                if (GetPlayer1().currentLifePoints != life1) Send("L", 1, GetPlayer1().currentLifePoints - life1);
+                if (GetPlayer2().currentLifePoints != life2) Send("L", 2, GetPlayer2().currentLifePoints - life2);
+                if (player1Controls.comboHits != combo1 && player1Controls.comboHits > 0) Send("C", 2, player1Controls.comboHits);
+                if (player2Controls.comboHits != combo2 && player2Controls.comboHits > 0) Send("C", 1, player2Controls.comboHits);
                 if (player1Wins > wins1) Send("R", 1, 0);
                 if (player2Wins > wins2) Send("R", 2, 0);
             }
@@ -195,6 +210,7 @@ public static partial class UFE
         /// <summary>A change for a later round waits for it here; one for a round over here is dropped.</summary>
         private void ApplyRemoteChanges()
         {
+            applying = true;
             foreach (string[] message in pending.ToArray()) {
                 int messageRound = int.Parse(message[1], CultureInfo.InvariantCulture);
                 if (messageRound > config.currentRound) continue;
@@ -202,13 +218,23 @@ public static partial class UFE
                 pending.Remove(message);
                 if (messageRound < config.currentRound || !roundOn) continue;
 
-                CharacterInfo fighter = message[2] == "1" ? GetPlayer1() : GetPlayer2();
-                if (message[0] == "H") {
-                    ChangeLife(fighter, Mathf.Max(0, fighter.currentLifePoints + float.Parse(message[3], CultureInfo.InvariantCulture)));
-                } else if (message[0] == "R") {
-                    EndRound(fighter, Opponent(fighter));
+                int player = int.Parse(message[2], CultureInfo.InvariantCulture);
+                CharacterInfo fighter = player == 1 ? GetPlayer1() : GetPlayer2();
+                float value = float.Parse(message[3], CultureInfo.InvariantCulture);
+                switch (message[0]) {
+                    case "H": OnHit?.Invoke(new HitBox(), FirstAttackMove(fighter), fighter); break;
+                    case "B": OnBlock?.Invoke(new HitBox(), FirstAttackMove(Opponent(fighter)), fighter); break;
+                    case "M": OnMove?.Invoke(FirstAttackMove(fighter), fighter); break;
+                    case "C": Combo(player, (int)value); break;
+                    case "R": EndRound(fighter, Opponent(fighter)); break;
+                    case "L":
+                        float life = Mathf.Max(0, fighter.currentLifePoints + value);
+                        Debug.LogFormat("[UFE] From the other side: {0} has {1} life points.", fighter.characterName, life);
+                        ChangeLife(fighter, life);
+                        break;
                 }
             }
+            applying = false;
             Snapshot();
         }
 
@@ -217,13 +243,15 @@ public static partial class UFE
             round = config.currentRound;
             life1 = GetPlayer1().currentLifePoints;
             life2 = GetPlayer2().currentLifePoints;
+            combo1 = player1Controls.comboHits;
+            combo2 = player2Controls.comboHits;
             wins1 = player1Wins;
             wins2 = player2Wins;
         }
 
-        private void Send(string kind, int player, float lifeChange)
+        internal void Send(string kind, int player, float value)
         {
-            Send(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3:R}", kind, round, player, lifeChange));
+            Send(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3:R}", kind, config.currentRound, player, value));
         }
 
         private void Send(string message)

@@ -12,15 +12,6 @@ namespace Game.Tests
         protected static GameManager Game => Singleton<GameManager>.Instance;
         protected static PersistentData Save => Game.PersistentData;
 
-        protected FightTest()
-        {
-            // TEMPORARY until the content has portraits (start's request to core: Resources.Load of a Sprite).
-            foreach (GameCharacter c in Game.CharacterManager.GetAllCharacters())
-                if (c.Portrait == null)
-                    typeof(GameCharacter).GetField("portrait", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .SetValue(c, Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero));
-        }
-
         /// <summary>The main menu scene, opened at the given screen.</summary>
         protected void OpenMenu(GameScreen screen)
         {
@@ -32,7 +23,7 @@ namespace Game.Tests
         /// <summary>Types the lines (none may fail), then runs the given seconds.</summary>
         protected void Tap(float seconds, params string[] lines)
         {
-            foreach (string line in lines) { string o = Do(line); System.Console.WriteLine(line + " => " + o); Assert.DoesNotContain("error", o); }
+            foreach (string line in lines) Assert.DoesNotContain("error", Do(line));
             RunSeconds(seconds);
         }
 
@@ -55,8 +46,6 @@ namespace Game.Tests
         protected static int Experience(int character) => Data(character).experiencePoints;
 
         protected static PersistentCharacterData Data(int character) => Save.unlockedCharacters.First(c => c.identifier == character);
-
-        protected static int Unused(int character) => Save.unlockedCharacters.First(c => c.identifier == character).experiencePoints;
 
         protected static string[] ShownScreens() =>
             Object.FindObjectsOfType<BaseScreen>().Where(s => s.GetComponent<Animator>().GetBool("Shown")).Select(s => s.GetType().Name).ToArray();
@@ -106,6 +95,19 @@ namespace Game.Tests
             Assert.Contains("statsText_ComboInfo: Best combo: 4", screen);
         }
 
+        // Issue 5: the fight's preloader with no energy left (a retry) shows the message and returns to the menu.
+        [Fact]
+        public void PreloaderWithoutEnergyReturnsToTheMenu()
+        {
+            PrepareFight(PlayMode.Versus, 1, 2, 0);
+            KnockOut(2);
+            Save.currentEnergy = 0;
+            Tap(1, "press RetryButton");
+            Assert.Contains("caption: Returning to the main menu.", Screen());
+            Tap(3, "press closeButton");
+            Assert.Equal(new[] { "MainScreen" }, ShownScreens());
+        }
+
         // Issue 6 job 1: versus menu, character pick, stage pick, a fight against a CPU foe, then retry and characters.
         [Fact]
         public void ArcadeFightEndsInTheVersusPopup()
@@ -119,9 +121,10 @@ namespace Game.Tests
             Assert.True(Game.CharacterManager.IsCharacterDownloaded(1));
             Tap(2.5f, "CharacterPickScreen ContinueButtonAction");
             Assert.Contains("StageName: infinity arena", Screen());
-            Tap(0, "StagePickScreen PreviousButtonAction", "StagePickScreen NextButtonAction");
-            Assert.Contains("StageName: infinity arena", Screen());
-            Tap(2, "StagePickScreen ContinueButtonAction");
+            Tap(0, "StagePickScreen PreviousButtonAction");
+            Assert.Contains("StageName: volcano pit", Screen());
+            Tap(2, "StagePickScreen NextButtonAction", "StagePickScreen NextButtonAction", "StagePickScreen ContinueButtonAction");
+            Assert.Same(Game.StageManager.GetGameStage(1).StageDefinition, Game.FightManager.stageDefinition);
             Assert.Equal("UFETrainingRoom", ActiveScene);
             Assert.Equal(GameMode.VersusMode, UFE.gameMode);
             GameCharacter foe = Game.FightManager.FoeGameCharacter;
@@ -179,8 +182,9 @@ namespace Game.Tests
             Assert.Contains("titleText: Game over", Screen());
             Assert.All(new[] { 1, 17, 19 }, id => Assert.Equal(20, Experience(id)));
             Assert.False(Find<SurvivalModeEndPopup>().transform.Find("ContinueButton").gameObject.activeSelf);
+            Game.mainMenuInitialScreen = GameScreen.StoryProgress;
             Tap(3, "press RetreatButton");
-            Assert.Equal("MainMenu", ActiveScene);
+            Assert.Equal(new[] { "MainScreen" }, ShownScreens());
         }
 
         // Survival foes are never in the team, fight on the stages in turn, at the team's highest level plus 0 to 2;
@@ -200,7 +204,7 @@ namespace Game.Tests
                 RunFrames(5);
                 Assert.DoesNotContain(Game.FightManager.FoeGameCharacter.Identifier, team);
                 Assert.InRange(Game.FightManager.FoeEffectiveLevel, 3, 5);
-                Assert.Equal(stages[combat % stages.Count], Game.StageManager.GetGameStage(stages[combat % stages.Count]).Identifier);
+                Assert.Same(Game.StageManager.GetGameStage(stages[combat % stages.Count]).StageDefinition, Game.FightManager.stageDefinition);
             }
             LoadScene("UFEPreloader");
             RunSeconds(1);
@@ -217,15 +221,15 @@ namespace Game.Tests
         [Fact]
         public void PracticeSpendsNoEnergyAndIsLeftThroughThePause()
         {
-            Save.currentEnergy = 0;
             OpenMenu(GameScreen.Main);
             Tap(2.5f, "MainScreen TrainingModeButtonAction");
             Tap(2.5f, "GymScreen GymMenuItemClick 0");
             Tap(2, "CharacterButton@CharacterButton(Clone) CallEvent", "CharacterPickScreen ContinueButtonAction");
             Assert.Equal("UFETrainingRoom", ActiveScene);
             Assert.Equal(GameMode.TrainingRoom, UFE.gameMode);
-            Assert.Equal(0, Save.currentEnergy);
-            Assert.Same(Game.StageManager.GetGameStage(0), Game.StageManager.GetGameStage(Game.StageManager.StageIdentifiers.First(id => Game.StageManager.GetGameStage(id).Name.Contains("infinity"))));
+            Assert.Equal(10, Save.currentEnergy);
+            Assert.Contains("infinity", Game.StageManager.GetGameStage(Game.StageManager.StageIdentifiers
+                .First(id => Game.StageManager.GetGameStage(id).StageDefinition == Game.FightManager.stageDefinition)).Name);
 
             Tap(3, "UFE KO 2", "UFE TimeOut");
             Assert.NotNull(Find<CustomBattleGUI>());
@@ -256,7 +260,7 @@ namespace Game.Tests
             PrepareFight(PlayMode.Versus, 1, 2, 0);
             KnockOut(2);
             Tap(3, "press MainMenuButton");
-            Assert.Contains("levelText: Nova reached level 1!", Screen());
+            Assert.Contains("Level: Nova reached level 1!", Screen());
             Assert.Equal((1, 0), (Data(1).level, Data(1).experiencePoints));
         }
 
@@ -268,6 +272,9 @@ namespace Game.Tests
             Save.unlockedCharacters = before.Select((b, i) => new PersistentCharacterData(i) { level = b[0], experiencePoints = b[1] }).ToArray();
             OpenMenu(GameScreen.Main);
             Assert.Equal(new[] { 1, 1, 3, 3, 5, 5 }, Save.unlockedCharacters.Select(c => c.level));
+            Tap(1, "press OkButton");
+            Tap(1, "press OkButton");
+            Assert.Contains("Level: Volt reached level 5!", Screen());
             Assert.True(Save.achievements[1]);
         }
     }

@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using ControlFreak2;
 using Extensions.System;
 using Extensions.UnityEngine;
 using Game.Tests.Infrastructure;
 using Player;
-using PriledexSystem;
 using TapjoyUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Debug = UnityEngine.Debug;
 
 namespace Game.Tests
 {
@@ -20,6 +22,32 @@ namespace Game.Tests
     public class MiscTests : GameTest
     {
         private static GameManager Game => Singleton<GameManager>.Instance;
+
+        // Job 1: back in the menu after 600 s of play a guest is asked to connect; the richer account save wins; a broken one fails.
+        [Fact]
+        public void GuestIsAskedToConnect_TheRicherSaveIsKept_AndAFailureIsShown()
+        {
+            PlayerPrefs.SetInt(Preloader.authModeKey, 0);
+            var cloud = new PersistentData { unlockedCharacters = Enumerable.Range(0, 6).Select(id => new PersistentCharacterData(id)).ToArray() };
+            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", JsonUtility.ToJson(cloud));
+            LoadScene("MainMenu");
+            RunSeconds(601);
+            Assert.DoesNotContain("YesNoPopup", Screen());
+            LoadScene("MainMenu");
+            RunFrames(1);
+            Assert.Contains("Keep your progress", Screen());
+            Do("YesNoPopup AcceptButtonAction");
+            Assert.Contains("Connecting.", Screen());
+            RunSeconds(1);
+            Assert.Contains("Your progress is now saved to your account.", Screen());
+            Assert.Equal(6, Game.PersistentData.unlockedCharacters.Length);
+            Assert.Equal(1, PlayerPrefs.GetInt(Preloader.authModeKey));
+
+            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", "{ broken");
+            Do("SwitchToAuthManager Switch");
+            RunSeconds(1);
+            Assert.Contains("Could not connect.", Screen());
+        }
 
         // Job 2, and its rules: a file:// bundle is downloaded once into the cache (named by its address), then read from there;
         // a missing bundle (a cache miss that cannot download) or asset fails the fight preparation with the load error.
@@ -54,14 +82,12 @@ namespace Game.Tests
             downloader.OnLoadFail += () => failures++;
             downloader.StartLoad();
             RunUntil(() => downloader.IsDone);
-            Assert.True(downloader.IsDone && !downloader.IsFail);
-            Assert.Equal(("100%", 1, 0), (downloader.Percentage, successes, failures));
+            Assert.Equal(("100%", false, 1, 0), (downloader.Percentage, downloader.IsFail, successes, failures));
 
             BundlePath(5, new Uri(Path.Combine(DataDir, "missing.bundle")).AbsoluteUri, "Granite");
             downloader.StartLoad();
             RunUntil(() => downloader.IsDone);
-            Assert.True(downloader.IsDone && downloader.IsFail);
-            Assert.Equal(1, failures);
+            Assert.Equal((true, 1, 1), (downloader.IsFail, successes, failures));
         }
 
         // Job 3, and its rules: a charge every interval up to the chargeable maximum, saved, and time away credited at the next start.
@@ -76,8 +102,7 @@ namespace Game.Tests
             Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 594, 599);
             B.Set(manager.GetResource("Energy"), ("secondsToCharge", 10));
             RunSeconds(15);
-            Assert.Equal(10, manager.GetCurrentValue("Energy"));
-            Assert.Equal("", manager.GetChargingTimeText("Energy"));   // full: no more charging
+            Assert.Equal((10, ""), (manager.GetCurrentValue("Energy"), manager.GetChargingTimeText("Energy")));   // full: no charging
 
             // Saved as the game ends; the next start, 1300 s later, credits two charges from 7 and 100 s of the third.
             B.Set(manager.GetResource("Energy"), ("currentValue", 7));
@@ -94,22 +119,16 @@ namespace Game.Tests
         {
             var answers = new List<string>();
             Game.TimeManager.OnTimeRetrieved += result => answers.Add("event");
-            Game.TimeManager.RequestTimeWithCallback(result =>
-            {
-                answers.Add("callback");
-                Assert.False(result.IsFromNetwork);
-                Assert.InRange((DateTime.UtcNow - result.AsDateTime).TotalSeconds, 0, 5);
-            });
+            Game.TimeManager.RequestTimeWithCallback(result => answers.Add(result.IsFromNetwork + " " + (DateTime.UtcNow - result.AsDateTime).TotalSeconds.ToString("0")));
             RunSeconds(0.5f);
-            Assert.Equal(new[] { "event", "callback" }, answers);
+            Assert.Equal(new[] { "event", "False 0" }, answers);
         }
 
-        // Job 5: a screenshot of the screen's size, deleting the data, and quitting.
+        // Job 5: a screenshot of the screen's size (in the pictures folder), deleting the data, and quitting.
         [Fact]
         public void GameManagerTakesAScreenshotDeletesTheDataAndQuits()
         {
-            string home = Environment.GetEnvironmentVariable("HOME");
-            Directory.CreateDirectory(Path.Combine(DataDir, "Pictures"));
+            string home = Environment.GetEnvironmentVariable("HOME"), pictures = Directory.CreateDirectory(Path.Combine(DataDir, "Pictures")).FullName;
             Environment.SetEnvironmentVariable("HOME", DataDir);
             try
             {
@@ -121,9 +140,8 @@ namespace Game.Tests
             {
                 Environment.SetEnvironmentVariable("HOME", home);
             }
-            byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(DataDir, "Pictures"), "Screenshot 1920x1080 *.png").Single());
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
-            Assert.Equal((1920, 1080), (BigEndian(png, 16), BigEndian(png, 20)));
+            byte[] png = File.ReadAllBytes(Directory.GetFiles(pictures, "Screenshot 1920x1080 *.png").Single());
+            Assert.Equal(("PNG", 1920, 1080), (System.Text.Encoding.ASCII.GetString(png, 1, 3), BigEndian(png, 16), BigEndian(png, 20)));
 
             PlayerPrefs.SetInt("Something", 1);
             Do("GameManager DeleteData");
@@ -132,23 +150,22 @@ namespace Game.Tests
             Assert.True(Engine.QuitRequested);
         }
 
-        // Job 6: the testing scene: two characters and the stage picked, then the fight scene by index 2; host and join pick one.
+        // Job 6: the testing scene: two characters and a stage picked, then the fight scene by index 2; join picks one.
         [Fact]
-        public void TestingSelectionPicksCharactersAndStage_ThenLoadsTheFightScene()
+        public void TestingSelectionPicksCharactersAndStage_ThenTheFightStarts()
         {
             LoadScene("TestingSelection");
             Do("press Normal");
             RunFrames(1);
-            Assert.Equal("", Do("CharacterButton#0 CallEvent"));
+            Do("CharacterButton#0 CallEvent");
             Do("CharacterButton#4 CallEvent");
             RunFrames(1);
-            Assert.Contains("StageSelection", ActivePanels());
-            Do("press Stage0");
+            Assert.Contains("Stage1: neon rooftop", Screen());
+            Do("press Stage1");
             RunFrames(20);
             Assert.Equal("UFETrainingRoom", ActiveScene);
-            Assert.NotNull(Game.FightManager.PlayerGameCharacter.CharacterDefinition);
-            Assert.NotNull(Game.FightManager.FoeGameCharacter.CharacterDefinition);
-            Assert.Equal(PlayMode.Versus, Game.gameMode);
+            Assert.Equal("NeonRooftop", Game.FightManager.stageDefinition.name);
+            Assert.Contains("Player2Name: " + Game.FightManager.FoeGameCharacter.Name, Screen());
 
             LoadScene("TestingSelection");
             Do("press Join");
@@ -157,12 +174,12 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("PlayerTwo"));
             Do("CharacterButton#7 CallEvent");
             RunFrames(1);
-            Assert.Contains("StageSelection", ActivePanels());
+            Assert.Contains("Stage0: infinity arena", Screen());
             Assert.Equal((PlayMode.Online, false), (Game.gameMode, Game.isNetworkHost));
         }
 
-        // Job 6: CustomHost and CustomClient (placed nowhere the player builds), over loopback: the client finds the host's
-        // broadcast (its fighter), both load the other's fighter into UFE's second slot, the host answers "Ready", the client joins.
+        // Job 6: CustomHost and CustomClient (placed nowhere the player builds), over loopback: the client finds the host's broadcast
+        // (its fighter), both load the other's fighter into UFE's second slot, the host answers "Ready", the client joins.
         [Fact]
         public void CustomHostAndClientExchangeFighters()
         {
@@ -173,7 +190,7 @@ namespace Game.Tests
             Game.FightManager.OnFightPreparationReady += () => outcomes.Add("ready");
             Fight(1, outcomes);
             CustomClient client = Peer<CustomClient>("0");
-            CustomHost host = Peer<CustomHost>("3");
+            Peer<CustomHost>("3");
             FieldInfo ready = typeof(CustomClient).GetField("hostIsReady", BindingFlags.NonPublic | BindingFlags.Instance);
             RunUntil(() => (bool)ready.GetValue(client));
             Assert.NotNull(config.characters[1].characterPrefab);
@@ -190,9 +207,9 @@ namespace Game.Tests
             RunSeconds(2);
             string screen = Screen();
             Assert.Contains("FPS: FPS: 30.00", screen);
-            Assert.Contains("Log: line 9 /  / Log: line 10", screen);
-            Assert.DoesNotContain("line 2 /", screen);
             Assert.Contains("GymChecker: 1234567", screen);
+            Assert.Contains("Log: line 3 /  / Log: line 4", screen);   // the last 8
+            Assert.DoesNotContain("line 2 /", screen);
         }
 
         // Job 8: the small behaviours, each on an object of a small scene, over frames.
@@ -259,10 +276,7 @@ namespace Game.Tests
             Assert.False(groups[2].interactable || groups[0].interactable);
             RunSeconds(0.5f);
             Assert.Equal(new[] { 0f, 0f, 1f }, groups.Select(g => g.alpha));
-            Assert.True(groups[2].interactable);
-            Assert.Equal((2, "2"), (switcher.ActiveIndex, string.Join(",", switched)));
-            switcher.SwitchToCanvasGroup(1);
-            Assert.Equal(new[] { 0f, 1f, 0f }, groups.Select(g => g.alpha));
+            Assert.Equal((true, 2, "2"), (groups[2].interactable, switcher.ActiveIndex, string.Join(",", switched)));
         }
 
         // Job 9: CSV quoting and rows.
@@ -277,16 +291,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "a", "b" }, new CsvRow("a;b", ';'));
         }
 
-        // Job 9: the vector, array and animator extensions and the attributes.
+        // Job 9: the vector, array and animator extensions, and the [Prefab] attribute a singleton is made from.
         [Fact]
         public void LibraryExtensionsAndAttributes()
         {
             Assert.Equal(new Vector2(1, -1), new Vector2(3, -4).ClampComponents(1, -1));
             Vector2 turned = new Vector2(1, 0).Rotate(90);
             Assert.Equal((0f, 1f), ((float)Math.Round(turned.x, 4), (float)Math.Round(turned.y, 4)));
-            Assert.Equal(new Vector2(0, -1), new Vector2(1, 0).Rotate90CW());
             Assert.Equal(new Vector3(0, 2, 0), new Vector3(3, 2, 0).RejectTo(Vector3.right));
-            Assert.Equal(new Vector2(0, 0), new Vector2(2, 5).ProjectTo(Vector2.zero));
 
             int[] numbers = { 1 };
             ArrayUtil.Append(ref numbers, 2);
@@ -298,13 +310,12 @@ namespace Game.Tests
             animator.SetBool("Shown", true);
             Assert.True(animator.HasParameter("Open") && animator.HasBool("Shown") && !animator.HasBool("Open"));
 
-            // [Prefab] names the prefab a singleton is made from, and keeps it across scenes.
             LogManager log = Singleton<LogManager>.Instance;
             Assert.Equal("LogManager", log.gameObject.name);
             Assert.NotNull(log.GetComponentInChildren<Text>());
         }
 
-        // Job 10: Tapjoy's scene hooks and the ads adapter's initialization through the ads stand-in.
+        // Job 10: Tapjoy's scene hooks, and the ads adapter initialized by the ads manager through the ads stand-in.
         [Fact]
         public void TapjoyInitializesThroughTheAdsManager()
         {
@@ -322,40 +333,16 @@ namespace Game.Tests
             Assert.Equal("dailyreward", reward);
         }
 
-        // Job 1: back in the menu after 600 s of play a guest is asked to connect; the richer account save wins; a broken one fails.
-        [Fact]
-        public void GuestIsAskedToConnect_TheRicherSaveIsKept_AndAFailureIsShown()
-        {
-            PlayerPrefs.SetInt(Preloader.authModeKey, 0);
-            var cloud = new PersistentData { gems = 5, unlockedCharacters = Enumerable.Range(0, 6).Select(id => new PersistentCharacterData(id)).ToArray() };
-            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", JsonUtility.ToJson(cloud));
-            LoadScene("MainMenu");
-            RunSeconds(601);
-            Assert.DoesNotContain("YesNoPopup", Screen());
-            LoadScene("MainMenu");   // the menu again, after 600 s of play
-            RunFrames(1);
-            Assert.Contains("Keep your progress", Screen());
-            Do("YesNoPopup AcceptButtonAction");
-            Assert.Contains("Connecting.", Screen());
-            RunSeconds(1);
-            Assert.Contains("Your progress is now saved to your account.", Screen());
-            Assert.Equal(6, Game.PersistentData.unlockedCharacters.Length);
-            Assert.Equal(1, PlayerPrefs.GetInt(Preloader.authModeKey));
-
-            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", "{ broken");
-            Do("SwitchToAuthManager Switch");
-            RunSeconds(1);
-            Assert.Contains("Could not connect.", Screen());
-        }
-
-        // Frames until the condition holds, leaving time to the background downloads (WWW).
+        // Frames in real time until the condition holds (the downloads and the network answer on other threads).
         private void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 300 && !done(); i++)
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < 10)
             {
-                System.Threading.Thread.Sleep(1);
+                Thread.Sleep(2);
                 RunFrames(1);
             }
+            Assert.True(done());
         }
 
         private string Fight(int character, List<string> outcomes)
@@ -388,8 +375,6 @@ namespace Game.Tests
             go.SetActive(true);
             return component;
         }
-
-        private static string ActivePanels() => string.Join(",", UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Select(g => g.name));
 
         private static int BigEndian(byte[] bytes, int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
     }

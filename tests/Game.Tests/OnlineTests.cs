@@ -42,7 +42,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HostAndClientExchangeFightersAndStageThenTheFightLoads()
+        public void HostAndClientExchangeFightersAndStageThenTheFightStarts()
         {
             HostReachesFighterPickWithClient();
 
@@ -58,9 +58,10 @@ namespace Game.Tests
 
             Game.GameClient.LocalCharacterId = 5;
             Game.GameClient.SendReadyMessage();
-            RunUntil(() => ActiveScene == "UFEPreloader");
-            Assert.Equal(hostFighter, Game.FightManager.PlayerGameCharacter.Identifier);
-            Assert.Equal(5, Game.FightManager.FoeGameCharacter.Identifier);
+            RunUntil(() => Screen().Contains("Round 1"));
+            Assert.Equal("UFETrainingRoom", ActiveScene);
+            Assert.Contains("Player1Name: " + Game.CharacterManager.GetCharacter(hostFighter).Name, Screen());
+            Assert.Contains("Player2Name: " + Game.CharacterManager.GetCharacter(5).Name, Screen());
         }
 
         [Fact]

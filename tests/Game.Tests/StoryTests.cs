@@ -75,8 +75,8 @@ namespace Game.Tests
         {
             Save.lifeCapsules = Save.plutoniumCapsules = 1;
             ResumeChapter(1, new[] { 0.25f, 0f, 1f });
-            Tap(1, "TeamCharacterHealthBar#0 PressAction", "press acceptButton");
-            Tap(1, "TeamCharacterHealthBar#1 PressAction", "press acceptButton");
+            Tap(1, "TeamCharacterHealthBar#0 PressAction", "press YesButton");
+            Tap(1, "TeamCharacterHealthBar#1 PressAction", "press YesButton");
             Assert.Equal(0.75f, Health(0), 3);
             Assert.Equal(0.5f, Health(1), 3);
             Assert.Equal(0, Save.lifeCapsules + Save.plutoniumCapsules);
