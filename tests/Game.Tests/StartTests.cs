@@ -123,6 +123,7 @@ namespace Game.Tests
                 GameObject model = character.CharacterDefinition.characterPrefab;
                 Assert.NotNull(model.GetComponent<SelectionParameters>());
                 Assert.NotNull(model.GetComponentInChildren<SkinnedMeshRenderer>());
+                Assert.NotNull(character.Portrait.texture);
             }
             Assert.Contains(game.StageManager.StageNames, name => name.Contains("infinity"));
 
