@@ -3,9 +3,11 @@
 // popup (five stars), the training-skip, character-unlock and internet-check popups (their buttons wired to their handlers).
 using System;
 using System.Reflection;
+using Player.Scenes.MainMenu;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Player.Prefabs.PopupManagerPrefab;
 
 namespace Player.Prefabs
 {
@@ -33,7 +35,7 @@ namespace Player.Prefabs
                 ("generalRewardIcon", B.Child<Image>(item, "Icon")),
                 ("generalRewardAmount", B.Child<TextMeshProUGUI>(item, "Amount")),
                 ("gemRewardAmount", B.Child<TextMeshProUGUI>(gem, "Gems")),
-                ("acceptButton", Labelled(B.Child<Button>(root, "Accept"), "UI.Button.OK")));
+                ("acceptButton", Ui.Button(root, "Accept", null, "UI.Button.OK")));
             return Done(root);
         }
 
@@ -42,13 +44,13 @@ namespace Player.Prefabs
             GameObject root = Root<DailyRewardPopup>(out DailyRewardPopup popup, "Popup.DailyReward.Title");
             GameObject capsules = B.Object("Capsules", root);
             for (int i = 0; i < 3; i++)
-                Labelled(Tap(capsules, "Capsule" + (i + 1), popup, nameof(DailyRewardPopup.CapsuleButtonAction), i), "Popup.DailyReward.Open");
-            GameObject video = Labelled(Tap(root, "Video", popup, nameof(DailyRewardPopup.VideoButtonAction)), "Popup.DailyReward.Video").gameObject;
+                Tap(capsules, "Capsule" + (i + 1), popup, nameof(DailyRewardPopup.CapsuleButtonAction), "Popup.DailyReward.Open", i);
+            GameObject video = Tap(root, "Video", popup, nameof(DailyRewardPopup.VideoButtonAction), "Popup.DailyReward.Video").gameObject;
             video.SetActive(false);
             B.Set(popup,
                 ("rewardCapsuleGroup", B.Add<CanvasGroup>(capsules)),
                 ("videoButton", video),
-                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+                ("closeButton", Ui.Button(root, "Close", null, "UI.Button.Back")));
             return Done(root);
         }
 
@@ -58,25 +60,25 @@ namespace Player.Prefabs
             GameObject stars = B.Object("Stars", root);
             Sprite enabled = Icon("StarOn"), disabled = Icon("StarOff");
             for (int i = 1; i <= 5; i++)
-                B.Add<Image>(Tap(stars, "Star" + i, popup, nameof(RateMePopup.SetActiveStarCount), i).gameObject, ("m_Sprite", enabled));
+                B.Add<Image>(Tap(stars, "Star" + i, popup, nameof(RateMePopup.SetActiveStarCount), argument: i).gameObject, ("m_Sprite", enabled));
             B.Set(popup,
                 ("starHolder", stars.transform),
                 ("enabledStarGraphic", enabled),
                 ("disabledStarGraphic", disabled),
                 ("androidGameURI", "market://details?id=game"),
                 ("iosGameURI", "itms-apps://itunes.apple.com/app/game"),
-                ("acceptButton", Labelled(B.Child<Button>(root, "Accept"), "Popup.RateMe.Accept")),
-                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "Popup.RateMe.Later")));
+                ("acceptButton", Ui.Button(root, "Accept", null, "Popup.RateMe.Accept")),
+                ("closeButton", Ui.Button(root, "Close", null, "Popup.RateMe.Later")));
             return Done(root);
         }
 
         private static GameObject TrainingSkip()
         {
             GameObject root = Root<TrainingSkipPopup>(out TrainingSkipPopup popup, "Popup.TrainingSkip.Title");
-            Labelled(Tap(root, "SkipPartial", popup, nameof(TrainingSkipPopup.SkipPartialButtonAction)), "Popup.TrainingSkip.Video");
+            Tap(root, "SkipPartial", popup, nameof(TrainingSkipPopup.SkipPartialButtonAction), "Popup.TrainingSkip.Video");
             B.Set(popup,
-                ("skipFullButton", Labelled(Tap(root, "SkipFull", popup, nameof(TrainingSkipPopup.SkipFullRequestAction)), "Popup.TrainingSkip.Gems")),
-                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+                ("skipFullButton", Tap(root, "SkipFull", popup, nameof(TrainingSkipPopup.SkipFullRequestAction), "Popup.TrainingSkip.Gems")),
+                ("closeButton", Ui.Button(root, "Close", null, "UI.Button.Back")));
             return Done(root);
         }
 
@@ -84,45 +86,17 @@ namespace Player.Prefabs
         {
             GameObject root = Root<CharacterUnlockPopup>(out CharacterUnlockPopup popup, "Popup.CharacterUnlock.Title");
             B.Set(popup,
-                ("inGameBuyButton", Labelled(Tap(root, "GemBuy", popup, nameof(CharacterUnlockPopup.InGameBuyAction)), "Popup.CharacterUnlock.Gems")),
-                ("realBuyButton", Labelled(Tap(root, "RealBuy", popup, nameof(CharacterUnlockPopup.RealBuyAction)), "Popup.CharacterUnlock.Real")),
-                ("closeButton", Labelled(B.Child<Button>(root, "Close"), "UI.Button.Back")));
+                ("inGameBuyButton", Tap(root, "GemBuy", popup, nameof(CharacterUnlockPopup.InGameBuyAction), "Popup.CharacterUnlock.Gems")),
+                ("realBuyButton", Tap(root, "RealBuy", popup, nameof(CharacterUnlockPopup.RealBuyAction), "Popup.CharacterUnlock.Real")),
+                ("closeButton", Ui.Button(root, "Close", null, "UI.Button.Back")));
             return Done(root);
         }
 
         private static GameObject InternetCheck()
         {
             GameObject root = Root<InternetCheckPopup>(out InternetCheckPopup popup, "Popup.InternetCheck.Title");
-            Labelled(Tap(root, "Retry", popup, nameof(InternetCheckPopup.RetryButtonAction)), "Popup.InternetCheck.Retry");
+            Tap(root, "Retry", popup, nameof(InternetCheckPopup.RetryButtonAction), "Popup.InternetCheck.Retry");
             return Done(root);
-        }
-
-        // The popup object: its Animator ("Shown"), CanvasGroup and component, as PopupManagerPrefab.Generic makes it, and its title.
-        private static GameObject Root<T>(out T popup, string titleKey) where T : Popup
-        {
-            GameObject root = B.Object(typeof(T).Name);
-            popup = B.Add<T>(root, ("popupPanelAnimator", root.AddComponent<Animator>()));
-            Label(B.Object("Title", root), titleKey);
-            return root;
-        }
-
-        private static Button Labelled(Button button, string key)
-        {
-            Label(button.gameObject, key);
-            return button;
-        }
-
-        // A text showing the key's text in the current language.
-        private static void Label(GameObject go, string key)
-        {
-            B.Add<TextMeshProUGUI>(go);
-            B.Add<LocalizedText>(go, ("originalKey", key));
-        }
-
-        private static GameObject Done(GameObject root)
-        {
-            B.FillPlaceholders(root);
-            return root;
         }
 
         private static Sprite Icon(string name)
@@ -130,14 +104,6 @@ namespace Player.Prefabs
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             sprite.name = name;
             return sprite;
-        }
-
-        private static Button Tap(GameObject parent, string name, Component target, string method, int? argument = null)
-        {
-            Button button = B.Child<Button>(parent, name);
-            B.Add<PrefabButtonCall>(button.gameObject, ("target", target), ("method", method),
-                ("hasArgument", argument.HasValue), ("argument", argument ?? 0));
-            return button;
         }
     }
 

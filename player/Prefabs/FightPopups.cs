@@ -2,9 +2,11 @@
 // options, leave), the story, versus and survival end popups (their buttons; survival's three team portraits in the
 // win group), the no-items and insufficient-energy popups (their video and shop buttons), and the heal and revive
 // questions of the story map, and the level-up popup (the character tile with its stars).
+using Player.Scenes.MainMenu;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Player.Prefabs.PopupManagerPrefab;
 
 namespace Player.Prefabs
 {
@@ -27,7 +29,7 @@ namespace Player.Prefabs
         private static GameObject Pause()
         {
             GameObject root = Root(out PauseGamePopup popup, "Popup.Pause.Title");
-            B.Set(popup, ("closeButton", Labelled(B.Child<Button>(root, "ResumeButton"), "UI.Button.Resume")));
+            B.Set(popup, ("closeButton", Ui.Button(root, "ResumeButton", null, "UI.Button.Resume")));
             Tap(root, "OptionsButton", popup, nameof(PauseGamePopup.ShowOptionsPopup), "UI.Button.Options");
             Tap(root, "LeaveButton", popup, nameof(PauseGamePopup.ReturnToMainMenu), "UI.Button.Leave");
             return Done(root);
@@ -70,7 +72,7 @@ namespace Player.Prefabs
         {
             GameObject root = Root(out NoItemsPopup popup, null);
             Tap(root, "VideoButton", popup, nameof(NoItemsPopup.GoToShopButtonAction), "UI.Button.WatchVideo");
-            B.Set(popup, ("closeButton", Labelled(B.Child<Button>(root, "CloseButton"), "UI.Button.Back")));
+            B.Set(popup, ("closeButton", Ui.Button(root, "CloseButton", null, "UI.Button.Back")));
             return Done(root);
         }
 
@@ -79,8 +81,8 @@ namespace Player.Prefabs
         {
             GameObject root = Root(out InsufficientEnergyPopup popup, "Popup.InsufficientEnergy.Title");
             B.Set(popup,
-                ("acceptButton", Labelled(B.Child<Button>(root, "ShopButton"), "UI.Button.Shop")),
-                ("closeButton", Labelled(B.Child<Button>(root, "CloseButton"), "UI.Button.Back")));
+                ("acceptButton", Ui.Button(root, "ShopButton", null, "UI.Button.Shop")),
+                ("closeButton", Ui.Button(root, "CloseButton", null, "UI.Button.Back")));
             Tap(root, "VideoButton", popup, nameof(InsufficientEnergyPopup.VideoButtonAction), "UI.Button.WatchVideo");
             return Done(root);
         }
@@ -91,7 +93,7 @@ namespace Player.Prefabs
             B.Set(popup,
                 ("characterButton", MainMenuWidgets.CharacterButton("Character", root)),
                 ("levelText", B.Child<TextMeshProUGUI>(root, "Level")),
-                ("closeButton", Labelled(B.Child<Button>(root, "OkButton"), "UI.Button.OK")));
+                ("closeButton", Ui.Button(root, "OkButton", null, "UI.Button.OK")));
             return Done(root);
         }
 
@@ -100,45 +102,9 @@ namespace Player.Prefabs
         {
             GameObject root = Root(out T popup, titleKey);
             B.Set(popup,
-                ("acceptButton", Labelled(B.Child<Button>(root, "YesButton"), "UI.Button.Yes")),
-                ("closeButton", Labelled(B.Child<Button>(root, "NoButton"), "UI.Button.No")));
+                ("acceptButton", Ui.Button(root, "YesButton", null, "UI.Button.Yes")),
+                ("closeButton", Ui.Button(root, "NoButton", null, "UI.Button.No")));
             return Done(root);
-        }
-
-        // The popup object as PopupManagerPrefab.Generic makes it (Animator with "Shown", CanvasGroup, component), and its title.
-        private static GameObject Root<T>(out T popup, string titleKey) where T : Popup
-        {
-            GameObject root = B.Object(typeof(T).Name);
-            popup = B.Add<T>(root, ("popupPanelAnimator", root.AddComponent<Animator>()));
-            if (titleKey != null) Label(B.Object("Title", root), titleKey);
-            return root;
-        }
-
-        // A button calling the popup's public handler, kept through Instantiate.
-        private static GameObject Tap(GameObject parent, string name, Component target, string method, string key)
-        {
-            Button button = Labelled(B.Child<Button>(parent, name), key);
-            B.Add<PrefabButtonCall>(button.gameObject, ("target", target), ("method", method));
-            return button.gameObject;
-        }
-
-        private static Button Labelled(Button button, string key)
-        {
-            Label(button.gameObject, key);
-            return button;
-        }
-
-        private static void Label(GameObject go, string key)
-        {
-            B.Add<TextMeshProUGUI>(go);
-            B.Add<LocalizedText>(go, ("originalKey", key));
-        }
-
-        // Texts and the rest: blank placeholders named by their field.
-        private static GameObject Done(GameObject root)
-        {
-            B.FillPlaceholders(root);
-            return root;
         }
     }
 }

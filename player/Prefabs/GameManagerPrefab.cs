@@ -31,13 +31,8 @@ namespace Player.Prefabs
             B.Child<CharacterManager>(root, "CharacterManager", ("characterSet", Resources.Load<CharacterSet>("CharacterSet")));
             B.Child<StageManager>(root, "StageManager", ("stageSet", Resources.Load<StageSet>("StageSet")));
             B.Child<FightManager>(root, "FightManager");
-            foreach (string name in new[] { "GameClient", "GameHost" })
-            {
-                GameObject peer = B.Object(name, root);
-                B.Add<CustomNetworkDiscovery>(peer);
-                if (name == "GameClient") B.Add<GameClient>(peer);
-                else B.Add<GameHost>(peer);
-            }
+            B.Add<GameClient>(B.Child<CustomNetworkDiscovery>(root, "GameClient").gameObject);
+            B.Add<GameHost>(B.Child<CustomNetworkDiscovery>(root, "GameHost").gameObject);
             B.Child<StoryModeManager>(root, "StoryModeManager", ("storyChapterPrefabs",
                 Enumerable.Range(1, ChapterCount).Select(id => Resources.Load<GameObject>(StoryChapterPrefab.Path(id)))
                     .Where(go => go != null).Select(go => go.GetComponent<StoryChapter>()).ToArray()));

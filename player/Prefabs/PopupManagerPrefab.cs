@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Player.Scenes.MainMenu;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -48,9 +49,9 @@ namespace Player.Prefabs
         private static GameObject IdentityMode()
         {
             GameObject go = Generic(typeof(IdentityModePopup));
-            Scenes.MainMenu.Ui.Label(go, "Title", "Popup.IdentityMode.Title");
+            Ui.Label(go, "Title", "Popup.IdentityMode.Title");
             foreach (string mode in new[] { "LocalMode", "CloudMode" })
-                Scenes.MainMenu.Ui.Label(go.transform.Find(mode + "Button").gameObject, "Label", "Popup.IdentityMode." + mode);
+                Ui.Label(go.transform.Find(mode + "Button").gameObject, "Label", "Popup.IdentityMode." + mode);
             return go;
         }
 
@@ -69,8 +70,7 @@ namespace Player.Prefabs
             MethodInfo[] handlers = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => m.Name.EndsWith("ButtonAction") && m.ReturnType == typeof(void) && m.GetParameters().Length == 0).ToArray();
             foreach (MethodInfo handler in handlers)
-                B.Add<PrefabButtonCall>(B.Child<Button>(go, handler.Name.Substring(0, handler.Name.Length - "Action".Length)).gameObject,
-                    ("target", popup), ("method", handler.Name));
+                Tap(go, handler.Name.Substring(0, handler.Name.Length - "Action".Length), popup, handler.Name);
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
                 if (field.FieldType == typeof(CharacterButton) && (CharacterButton)field.GetValue(popup) == null)
                     field.SetValue(popup, MainMenuWidgets.CharacterButton(field.Name, go));
@@ -83,6 +83,31 @@ namespace Player.Prefabs
                     info.SetValue(popup, null);
                 }
             return go;
+        }
+
+        /// <summary>A popup object as Generic makes it (Animator with "Shown", CanvasGroup, the component), titled when a key is given.</summary>
+        public static GameObject Root<T>(out T popup, string titleKey) where T : Popup
+        {
+            GameObject root = B.Object(typeof(T).Name);
+            popup = B.Add<T>(root, ("popupPanelAnimator", root.AddComponent<Animator>()));
+            if (titleKey != null) Ui.Label(root, "Title", titleKey);
+            return root;
+        }
+
+        /// <summary>A button calling the popup's public handler (with the int argument when given), kept through Instantiate; labelled when a key is given.</summary>
+        public static Button Tap(GameObject parent, string name, Component target, string method, string key = null, int? argument = null)
+        {
+            Button button = Ui.Button(parent, name, null, key);
+            B.Add<PrefabButtonCall>(button.gameObject, ("target", target), ("method", method),
+                ("hasArgument", argument.HasValue), ("argument", argument ?? 0));
+            return button;
+        }
+
+        /// <summary>The popup's texts and the rest: blank placeholders named by their field.</summary>
+        public static GameObject Done(GameObject root)
+        {
+            B.FillPlaceholders(root);
+            return root;
         }
     }
 }

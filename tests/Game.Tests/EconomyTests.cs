@@ -128,15 +128,7 @@ namespace Game.Tests
             Assert.Equal((0, false), (Data.gems, Data.realPurchaseMade));
             Assert.Contains("Interstitial", ConsoleOf(() => LoadScene("MainMenu")));
 
-            StandardPurchasingModule.TestPays = true;
-            try
-            {
-                Do("ShopScreen GemsFewAction");
-            }
-            finally
-            {
-                StandardPurchasingModule.TestPays = false;
-            }
+            Paying(() => Do("ShopScreen GemsFewAction"));
             Assert.Equal((500, true), (Saved.gems, Saved.realPurchaseMade));
             RunSeconds(121);
             Assert.DoesNotContain("Interstitial", ConsoleOf(() => LoadScene("MainMenu")));
@@ -149,6 +141,13 @@ namespace Game.Tests
             Console.SetOut(output);
             try { action(); } finally { Console.SetOut(console); }
             return output.ToString();
+        }
+
+        // The taps' purchases are paid (billing answers unpaid otherwise).
+        private static void Paying(Action taps)
+        {
+            StandardPurchasingModule.TestPays = true;
+            try { taps(); } finally { StandardPurchasingModule.TestPays = false; }
         }
 
         [Fact]
@@ -177,7 +176,6 @@ namespace Game.Tests
             RunSeconds(1);
             Assert.False(Find<MainScreen>().transform.Find("DailyRewardButton").gameObject.activeSelf);
         }
-    
 
         private static void Select(int character) =>
             UnityEngine.Object.FindObjectsOfType<CharacterButton>().First(b => b.LinkedCharacter?.Identifier == character).CallEvent();
@@ -255,15 +253,7 @@ namespace Game.Tests
 
             Select(3);
             Press("UnlockButton");
-            StandardPurchasingModule.TestPays = true;
-            try
-            {
-                Press("RealBuy");
-            }
-            finally
-            {
-                StandardPurchasingModule.TestPays = false;
-            }
+            Paying(() => Press("RealBuy"));
             RunSeconds(1.6f);
             Assert.Null(Find<CharacterUnlockPopup>());
             Assert.True(Hero(Saved, 3) != null && Saved.realPurchaseMade);

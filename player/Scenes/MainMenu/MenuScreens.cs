@@ -50,8 +50,11 @@ namespace Player.Scenes.MainMenu
             Ui.Button(go, "TrainButton", () => screen.GymMenuItemClick(1), "MainMenu.Button.Train");
             GameObject fastForward = Ui.Button(go, "FastForwardButton", () => screen.GymMenuItemClick(2), "MainMenu.Button.SkipTraining").gameObject;
             Ui.Button(go, "BackButton", () => screen.GymMenuItemClick(3), "UI.Button.Back");
+            // Only shows the character in training: a tap on it does nothing.
+            CharacterButton training = Prefabs.MainMenuWidgets.CharacterButton("TrainingCharacter", go);
+            training.IsResponsive = false;
             B.Set(screen,
-                ("trainingCharacterDisplay", Prefabs.MainMenuWidgets.CharacterButton("TrainingCharacter", go)),
+                ("trainingCharacterDisplay", training),
                 ("trainingCharacterTime", Ui.Text(go, "TrainingTime")),
                 ("fastForwardButton", fastForward));
             return screen;

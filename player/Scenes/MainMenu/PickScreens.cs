@@ -1,6 +1,7 @@
 // The MainMenu scene's character screens: collection, training pick, character pick, team pick and stage pick.
 using Player.Prefabs;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player.Scenes.MainMenu
@@ -23,20 +24,14 @@ namespace Player.Scenes.MainMenu
         public static CharacterTrainScreen CharacterTrain(GameObject canvas)
         {
             CharacterTrainScreen screen = Ui.Screen<CharacterTrainScreen>(canvas, "CharacterTrainScreen");
-            Picker(screen);
-            B.Set(screen, ("selectedCharacterDisplay", MainMenuWidgets.CharacterButton("SelectedCharacter", screen.gameObject)));
-            Ui.Button(screen.gameObject, "TrainButton", screen.TrainButtonAction, "MainMenu.Button.Train");
-            Ui.Button(screen.gameObject, "BackButton", screen.BackButtonAction, "UI.Button.Back");
+            PickerWithDisplay(screen, "TrainButton", screen.TrainButtonAction, "MainMenu.Button.Train", screen.BackButtonAction);
             return screen;
         }
 
         public static CharacterPickScreen CharacterPick(GameObject canvas)
         {
             CharacterPickScreen screen = Ui.Screen<CharacterPickScreen>(canvas, "CharacterPickScreen");
-            Picker(screen);
-            B.Set(screen, ("selectedCharacterDisplay", MainMenuWidgets.CharacterButton("SelectedCharacter", screen.gameObject)));
-            Ui.Button(screen.gameObject, "ContinueButton", screen.ContinueButtonAction, "UI.Button.Continue");
-            Ui.Button(screen.gameObject, "BackButton", screen.BackButtonAction, "UI.Button.Back");
+            PickerWithDisplay(screen, "ContinueButton", screen.ContinueButtonAction, "UI.Button.Continue", screen.BackButtonAction);
             return screen;
         }
 
@@ -75,6 +70,18 @@ namespace Player.Scenes.MainMenu
                 ("characterSelectionButtonPrefab", MainMenuWidgets.Load<CharacterButton>(MainMenuWidgets.CharacterButtonPath)),
                 ("characterSelectionButtonHolder", B.Object("Characters", go).transform),
                 ("selectedCharacterNameText", Ui.Text(go, "SelectedName")));
+        }
+
+        // A picker showing the selected character's tile, with the button that goes on with it and a back button.
+        private static void PickerWithDisplay(BaseScreen screen, string buttonName, UnityAction onClick, string key, UnityAction back)
+        {
+            Picker(screen);
+            // The selected character's tile only shows the pick: a tap on it does nothing (it has no character at first).
+            CharacterButton display = MainMenuWidgets.CharacterButton("SelectedCharacter", screen.gameObject);
+            display.IsResponsive = false;
+            B.Set(screen, ("selectedCharacterDisplay", display));
+            Ui.Button(screen.gameObject, buttonName, onClick, key);
+            Ui.Button(screen.gameObject, "BackButton", back, "UI.Button.Back");
         }
     }
 }

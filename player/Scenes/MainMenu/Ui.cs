@@ -1,4 +1,4 @@
-// Small makers shared by the MainMenu scene's screen builders: screens, labels, texts and buttons wired to their handlers.
+// Small makers shared by the scene and popup builders: screens, labels, texts and buttons wired to their handlers.
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

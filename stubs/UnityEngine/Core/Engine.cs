@@ -180,15 +180,7 @@ namespace UnityEngine
 
         private static void Deactivate(GameObject go)
         {
-            foreach (Component c in go.components.ToArray())
-            {
-                if (c is MonoBehaviour mb) Coroutines.Stop(mb, _ => true);
-                if (c.enableSent)
-                {
-                    c.enableSent = false;
-                    Messages.Call(c, "OnDisable");
-                }
-            }
+            foreach (Component c in go.components.ToArray()) Disable(c);
             foreach (Transform child in go.transform.children.ToArray())
                 Deactivate(child.gameObject);
         }
@@ -259,14 +251,20 @@ namespace UnityEngine
         private static void Retire(Component c)
         {
             if (c.destroyed) return;
+            Disable(c);
+            if (c.awoken) Messages.Call(c, "OnDestroy");
+            c.destroyed = true;
+        }
+
+        // Its coroutines stop, and OnDisable when OnEnable was sent.
+        private static void Disable(Component c)
+        {
             if (c is MonoBehaviour mb) Coroutines.Stop(mb, _ => true);
             if (c.enableSent)
             {
                 c.enableSent = false;
                 Messages.Call(c, "OnDisable");
             }
-            if (c.awoken) Messages.Call(c, "OnDestroy");
-            c.destroyed = true;
         }
 
         // ---- prefabs ----

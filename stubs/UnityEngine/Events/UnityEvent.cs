@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) => Calls.Add(call);
         protected void Remove(Delegate call) => Calls.Remove(call);
-        public void RemoveAllListeners() => Calls.Clear();
 
         // A listener added or removed while the event runs takes effect at the next Invoke.
         protected Delegate[] Snapshot() => Calls.ToArray();

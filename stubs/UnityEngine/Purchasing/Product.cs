@@ -19,7 +19,6 @@ namespace UnityEngine.Purchasing
         }
 
         public string id { get; private set; }
-        public string storeSpecificId { get { return id; } }
         public ProductType type { get; private set; }
     }
 
