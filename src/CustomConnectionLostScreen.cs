@@ -9,6 +9,7 @@ using UnityEngine.EventSystems;
 public class CustomConnectionLostScreen : ConnectionLostScreen {
 
 	public override void OnShow () {
+		GameManager.Instance.mainMenuInitialScreen = GameScreen.Main;
 		SceneManager.LoadScene("MainMenu");
 	}
 }

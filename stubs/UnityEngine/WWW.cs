@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW: fetches a file:// or http(s):// address on a background task; isDone turns true when it ends.
+// Stand-in for Unity's WWW: fetches a file:// or http(s):// address on a background task; isDone turns true at the first frame after it ends.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -11,6 +11,7 @@ namespace UnityEngine
         private static readonly HttpClient client = new HttpClient();
 
         private volatile bool done;
+        private readonly int frame = Time.frameCount;
         private byte[] result = new byte[0];
         private string failure;
 
@@ -22,11 +23,12 @@ namespace UnityEngine
             Task.Run(Fetch);
         }
 
-        public bool isDone => done;
-        public string error => done ? failure : null;
-        public byte[] bytes => done ? result : new byte[0];
+        // As in Unity, the state changes between frames: never done in the frame the request was made.
+        public bool isDone => done && Time.frameCount > frame;
+        public string error => isDone ? failure : null;
+        public byte[] bytes => isDone ? result : new byte[0];
 
-        public override bool keepWaiting => !done;
+        public override bool keepWaiting => !isDone;
 
         private async Task Fetch()
         {
