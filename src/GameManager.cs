@@ -386,6 +386,11 @@ public sealed class GameManager : Singleton<GameManager>
             {
                 Instance.persistentData.EnergyTick();
             }
+            else
+            {
+                // A full bar keeps the countdown at a whole recharge, so energy spent from full comes back after 600 s.
+                Instance.persistentData.secondsToRechargeEnergy = 600;
+            }
 
             secondsToSave -= 1;
 

@@ -109,7 +109,8 @@ namespace Player.Prefabs
 
     /// <summary>
     /// A Button's onClick call as a prefab stores it (target, method, int argument): kept by Instantiate with the
-    /// target pointing into the copy, and added to the Button's listeners when the copy wakes.
+    /// target pointing into the copy, and added to the Button's listeners when the copy wakes. On a Toggle it is the
+    /// onValueChanged call, given the new value (a method taking a bool).
     /// </summary>
     public class PrefabButtonCall : MonoBehaviour
     {
@@ -120,6 +121,12 @@ namespace Player.Prefabs
 
         private void Awake()
         {
+            if (GetComponent<Toggle>() is Toggle toggle)
+            {
+                MethodInfo onChange = target.GetType().GetMethod(method, new[] { typeof(bool) });
+                toggle.onValueChanged.AddListener(on => onChange.Invoke(target, new object[] { on }));
+                return;
+            }
             MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null,
                 hasArgument ? new[] { typeof(int) } : Type.EmptyTypes, null);
             GetComponent<Button>().onClick.AddListener(() => info.Invoke(target, hasArgument ? new object[] { argument } : null));

@@ -24,6 +24,10 @@ namespace Player.Prefabs
         {
             Engine.RegisterPrefab(Name, Build);
             Engine.RegisterPrefab(Path(typeof(IdentityModePopup)), IdentityMode);
+            Engine.RegisterPrefab(Path(typeof(SettingsPopup)), Settings);
+            Engine.RegisterPrefab(Path(typeof(OnlineModePopup)), () => Labelled(typeof(OnlineModePopup), "Popup.OnlineMode",
+                "CreateGameButton", "JoinToGameButton"));
+            Engine.RegisterPrefab(Path(typeof(TrainingOccupiedPopup)), () => Labelled(typeof(TrainingOccupiedPopup), "Popup.TrainingOccupied"));
         }
 
         /// <summary>A generic popup prefab for each popup type whose "Popups/&lt;TypeName&gt;" no other builder registered.</summary>
@@ -53,6 +57,40 @@ namespace Player.Prefabs
             foreach (string mode in new[] { "LocalMode", "CloudMode" })
                 Ui.Label(go.transform.Find(mode + "Button").gameObject, "Label", "Popup.IdentityMode." + mode);
             return go;
+        }
+
+        /// <summary>A generic popup titled "&lt;keys&gt;.Title", each named button labelled "&lt;keys&gt;.&lt;button name&gt;".</summary>
+        private static GameObject Labelled(Type type, string keys, params string[] buttons)
+        {
+            GameObject go = Generic(type);
+            Ui.Label(go, "Title", keys + ".Title");
+            foreach (string button in buttons)
+                Ui.Label(go.transform.Find(button).gameObject, "Label", keys + "." + button);
+            return go;
+        }
+
+        /// <summary>The settings: music and sound toggles, the language, account and cheats-panel buttons, wired to their handlers.</summary>
+        private static GameObject Settings()
+        {
+            GameObject root = Root<SettingsPopup>(out SettingsPopup popup, "Popup.Settings.Title");
+            Button connect = Tap(root, "ConnectButton", popup, nameof(SettingsPopup.Connect), "Popup.Settings.NoConnected");
+            Tap(root, "LanguageButton", popup, nameof(SettingsPopup.SwitchLanguage), "Popup.Settings.Language");
+            Tap(root, "CheatsButton", popup, nameof(SettingsPopup.SearchAndOpenCheatsPanel));
+            B.Set(popup,
+                ("musicToggle", Switch(root, "MusicToggle", popup, nameof(SettingsPopup.MusicSwitch), "Popup.Settings.Music")),
+                ("soundToggle", Switch(root, "SoundToggle", popup, nameof(SettingsPopup.SoundSwitch), "Popup.Settings.Sound")),
+                ("buttonConnect", connect),
+                ("buttonConnectText", connect.GetComponent<LocalizedText>()));
+            return Done(root);
+        }
+
+        private static Toggle Switch(GameObject parent, string name, Component target, string method, string key)
+        {
+            Toggle toggle = B.Child<Toggle>(parent, name);
+            B.Add<TMPro.TextMeshProUGUI>(toggle.gameObject);
+            B.Add<LocalizedText>(toggle.gameObject, ("originalKey", key));
+            B.Add<PrefabButtonCall>(toggle.gameObject, ("target", target), ("method", method));
+            return toggle;
         }
 
         /// <summary>

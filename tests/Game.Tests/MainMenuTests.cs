@@ -53,21 +53,21 @@ namespace Game.Tests
             StartAtMainScreen();
             Do("UpperBarDecoration SettingsButtonAction");
             RunFrames(1);
-            Do("SettingsPopup MusicSwitch false");
-            Do("SettingsPopup SoundSwitch false");
+            Do("press MusicToggle");
+            Do("press SoundToggle");
             Assert.True(Singleton<AudioManager>.Instance.MusicMuted);
             Assert.True(Singleton<AudioManager>.Instance.EffectSoundMuted);
 
-            Do("SettingsPopup SwitchLanguage");
+            Do("press LanguageButton");
             Assert.Contains("StoryButton: Historia", Screen());
             Assert.Equal("es", Singleton<GameManager>.Instance.PersistentData.language);
 
-            Do("SettingsPopup Connect");
+            Do("press ConnectButton");
             RunFrames(1);
             Do("press AcceptButton");
             RunSeconds(1);
             Assert.False(PriledexSystem.Singleton<IdentityManager>.Instance.IsGuest);
-            Assert.Contains("buttonConnectText: Conectado", Screen());
+            Assert.Contains("ConnectButton: Conectado", Screen());
 
             CanvasGroup cheats = GameObject.FindGameObjectWithTag("CheatsPanel").GetComponent<CanvasGroup>();
             Assert.Equal(0f, cheats.alpha);

@@ -73,6 +73,13 @@ namespace Game.Tests
             RunSeconds(3);
             Assert.Equal(10, Data.currentEnergy);
 
+            // Spent from a full bar, it comes back after a whole recharge, not at the next tick.
+            Data.SpendEnergy(1);
+            RunSeconds(598);
+            Assert.Equal(9, Data.currentEnergy);
+            RunSeconds(3);
+            Assert.Equal(10, Data.currentEnergy);
+
             // A save left 1300 s ago with 7 energy: two points and 100 s of the next one.
             Data.currentEnergy = 7;
             Data.secondsToRechargeEnergy = 600;
