@@ -677,6 +677,7 @@ public class MainMenuSceneManager : MonoBehaviour
                 }
             }
 
+            Singleton<GameManager>.Instance.FightManager.SetFoeRegularLevel();
             Singleton<GameManager>.Instance.FightManager.RequestFight(myId, foeId, infinityId);
         }
         else

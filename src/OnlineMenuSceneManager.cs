@@ -244,6 +244,7 @@ public class OnlineMenuSceneManager : MonoBehaviour
 
     // Both sides pass the host's fighter first and the client's second, so slot order in the fight
     // is the same on both devices.
+    GameManager.Instance.FightManager.SetFoeRegularLevel();
     GameManager.Instance.FightManager.RequestFight(gameClient.RemoteCharacterId, gameClient.LocalCharacterId, gameClient.StageId);
   }
 
@@ -255,6 +256,7 @@ public class OnlineMenuSceneManager : MonoBehaviour
     }
 
     // Same argument order as the client: host fighter, client fighter, stage.
+    GameManager.Instance.FightManager.SetFoeRegularLevel();
     GameManager.Instance.FightManager.RequestFight(gameHost.LocalCharacterId, gameHost.RemoteCharacterId, gameHost.StageId);
   }
 }

@@ -37,6 +37,7 @@ public class StoryModeEndPopup : Popup
 			// Give some experience to the other players as well:
 			foreach (GameTeamMember teamMember in Singleton<GameManager>.Instance.StoryModeManager.PlayerTeam)
 			{
+				if (teamMember == Singleton<GameManager>.Instance.StoryModeManager.PlayerTeam.SelectedMember) continue;
 				// Dead team members get no experience even on a win.
 				int receivedExp = teamMember.IsDead ? 0 : Singleton<GameManager>.Instance.StoryModeManager.PerCombatExperience;
 				Singleton<GameManager>.Instance.PersistentData.AddExperiencePoints(teamMember.CharacterIdentifier, receivedExp);

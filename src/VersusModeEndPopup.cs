@@ -26,13 +26,17 @@ public class VersusModeEndPopup : Popup
     {
         base.Awake();
 
-        // Online clients control player 2, so their own life points are read from that side
-        // instead.
+        // Online clients control player 2, so their own life points, fighter and foe level are read
+        // from that side instead.
         float hitsForLocalPlayer = UFE.GetPlayer1().currentLifePoints;
+        GameCharacter localCharacter = GameManager.Instance.FightManager.PlayerGameCharacter;
+        int foeLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
 
         if (GameManager.Instance.gameMode == PlayMode.Online && !GameManager.Instance.isNetworkHost)
         {
             hitsForLocalPlayer = UFE.GetPlayer2().currentLifePoints;
+            localCharacter = GameManager.Instance.FightManager.FoeGameCharacter;
+            foeLevel = GameManager.Instance.FightManager.PlayerEffectiveLevel;
         }
 
         // Any life above 0.001 counts as a win.
@@ -40,7 +44,7 @@ public class VersusModeEndPopup : Popup
         {
             // Experience scales with the foe's effective level: below 2 gives 20, 2 to 3 gives 35,
             // 4 and up gives 50.
-            int playerEffectiveLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
+            int playerEffectiveLevel = foeLevel;
             int gainedExperience = 20;
 
             if (playerEffectiveLevel >= 2)
@@ -55,7 +59,7 @@ public class VersusModeEndPopup : Popup
 
             won = true;
 
-            GameManager.Instance.PersistentData.AddExperiencePoints(GameManager.Instance.FightManager.PlayerGameCharacter.Identifier, gainedExperience);
+            GameManager.Instance.PersistentData.AddExperiencePoints(localCharacter.Identifier, gainedExperience);
 
             this.titleText.text = Localization.GetString("VersusMode.Title.Win");
             experienceText.text = Localization.GetStringFormatted("VersusMode.Experience.Win", gainedExperience);

@@ -79,7 +79,7 @@ namespace Player.Prefabs
             GameObject crossOut = B.Object("CrossOut", root), arrow = B.Object("Arrow", root);
             crossOut.SetActive(false);
             arrow.SetActive(false);
-            B.Add<StoryCombatButton>(root,
+            StoryCombatButton node = B.Add<StoryCombatButton>(root,
                 ("portraitImage", B.Child<Image>(root, "Portrait")),
                 ("backgroundImage", B.Child<Image>(root, "Background")),
                 ("borderImage", B.Child<Image>(root, "Border")),
@@ -88,6 +88,7 @@ namespace Player.Prefabs
                 ("backgroundColors", ToggleColors),
                 ("borderColors", ToggleColors),
                 ("buttonReference", button));
+            B.Add<PrefabButtonCall>(root, ("target", node), ("method", "StoryCombatButtonAction"));
             return root;
         }
 

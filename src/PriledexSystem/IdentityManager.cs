@@ -140,6 +140,8 @@ namespace PriledexSystem
             }
             catch (Exception exception)
             {
+                // The player stays a guest, so the next save does not overwrite the account's.
+                UM_GameServiceManager.Instance.Disconnect();
                 OnSwitchFail(exception.Message);
                 yield break;
             }

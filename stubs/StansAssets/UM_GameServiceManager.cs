@@ -23,6 +23,12 @@ public class UM_GameServiceManager : SA.Common.Pattern.Singleton<UM_GameServiceM
         IsConnected = true;
     }
 
+    /// <summary>Signs the player out.</summary>
+    public void Disconnect()
+    {
+        IsConnected = false;
+    }
+
     public void UnlockAchievement(string id)
     {
         unlockedAchievements.Add(id);

@@ -159,6 +159,18 @@ namespace Game.Tests
             Assert.Equal(20 + 35 + 50, Experience(1));
         }
 
+        // An online client's fighter is player 2: its win credits its own fighter, by the host fighter's level (player 1's, not the foe override).
+        [Fact]
+        public void OnlineClientsWinCreditsItsOwnFighter()
+        {
+            Game.isNetworkHost = false;
+            Game.FightManager.SetFoeCustomLevel(4);
+            PrepareFight(PlayMode.Online, 1, 17, 0);
+            KnockOut(1);
+            Assert.Contains("titleText: Victory!", Screen());
+            Assert.Equal((0, ExperienceByLevel(0)), (Experience(1), Experience(17)));
+        }
+
         // Issue 6 job 2: a team of three fights foes not in the team on the stages in turn until the team is out.
         [Fact]
         public void SurvivalFightsOnUntilTheTeamIsOut()
@@ -217,10 +229,12 @@ namespace Game.Tests
             Assert.Equal(new[] { true, false, false }, portraits.Select(p => p.CrossedOut));
         }
 
-        // Issue 6 job 3: the gym's practice fight is a training room fight with no end, on the "infinity" stage, spending no energy.
+        // Issue 6 job 3: the gym's practice fight is a training room fight with no end, on the "infinity" stage, spending no energy;
+        // its foe fights at its own level, whatever level a story fight before it set.
         [Fact]
-        public void PracticeSpendsNoEnergyAndIsLeftThroughThePause()
+        public void PracticeSpendsNoEnergyMeetsTheFoeAtItsOwnLevelAndIsLeftThroughThePause()
         {
+            Game.FightManager.SetFoeCustomLevel(5);
             OpenMenu(GameScreen.Main);
             Tap(2.5f, "MainScreen TrainingModeButtonAction");
             Tap(2.5f, "GymScreen GymMenuItemClick 0");
@@ -228,6 +242,7 @@ namespace Game.Tests
             Assert.Equal("UFETrainingRoom", ActiveScene);
             Assert.Equal(GameMode.TrainingRoom, UFE.gameMode);
             Assert.Equal(10, Save.currentEnergy);
+            Assert.Equal(800, UFE.GetPlayer2().lifePoints);
             Assert.Contains("infinity", Game.StageManager.GetGameStage(Game.StageManager.StageIdentifiers
                 .First(id => Game.StageManager.GetGameStage(id).StageDefinition == Game.FightManager.stageDefinition)).Name);
 

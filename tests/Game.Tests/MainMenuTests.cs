@@ -73,6 +73,10 @@ namespace Game.Tests
             Assert.Equal(0f, cheats.alpha);
             Do("SettingsPopup SearchAndOpenCheatsPanel");
             Assert.Equal(1f, cheats.alpha);
+            Do("press CloseButton");
+            Assert.Equal(0f, cheats.alpha);
+            Do("SettingsPopup SearchAndOpenCheatsPanel");
+            Assert.Equal(1f, cheats.alpha);
 
             Do("press acceptButton");
             RunSeconds(2);
@@ -81,6 +85,23 @@ namespace Game.Tests
             PersistentData saved = PriledexSystem.Singleton<IdentityManager>.Instance.Load<PersistentData>();
             Assert.False(saved.musicOn || saved.soundOn);
             Assert.Equal("es", saved.language);
+        }
+
+        // A switch that fails on an unreadable account save leaves the player a guest, offered to connect again.
+        [Fact]
+        public void FailedAccountSwitchLeavesTheSettingsOfferingToConnect()
+        {
+            UM_GameServiceManager.Instance.SaveCloudData(nameof(PersistentData), "{ broken");
+            StartAtMainScreen();
+            Do("UpperBarDecoration SettingsButtonAction");
+            RunFrames(1);
+            Do("press ConnectButton");
+            RunFrames(1);
+            Do("press AcceptButton");
+            RunSeconds(1);
+            Assert.Contains("Could not connect.", Screen());
+            Assert.True(PriledexSystem.Singleton<IdentityManager>.Instance.IsGuest);
+            Assert.Contains("ConnectButton: Connect\n", Screen() + "\n");
         }
 
         // Issue 4 job 5: each cheat changes what it names; deleting all data starts the game again.

@@ -64,6 +64,10 @@ namespace Game.Tests
             Tap(1, "press closeButton");
             Assert.Equal(100, Save.gems);
             Assert.Equal(new[] { 103 }, Save.collectedStoryRewards);
+            StoryCombatButton node = UnityEngine.Object.FindObjectsOfType<StoryCombatButton>()[2];
+            node.Selected = false;
+            Tap(1, "press StoryCombatButton(Clone)#2");
+            Assert.True(node.Selected);
 
             ResumeChapter(1, FullHealth, 101, 102);
             Assert.Null(Find<StoryRewardButton>());
@@ -113,7 +117,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "StoryChapterProgressScreen" }, ShownScreens());
             Assert.Equal(new[] { 101 }, Save.currentChapterTraversedNodes);
             Assert.Equal(FighterHealth(200), Health(0), 3);
-            Assert.Equal(200, Experience(1));
+            Assert.Equal(100, Experience(1));
             Assert.Equal(100, Experience(17));
         }
 

@@ -31,7 +31,7 @@ namespace Player.Scenes.MainMenu
 
         /// <summary>
         /// Active but see-through, as SettingsPopup finds it by its tag (only active objects are found) and shows it;
-        /// its Hide deactivates it.
+        /// its Hide makes it see-through again.
         /// </summary>
         public static CheatController CheatsPanel(GameObject canvas)
         {

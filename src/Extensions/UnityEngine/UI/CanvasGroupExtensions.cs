@@ -36,13 +36,12 @@ namespace Extensions.UnityEngine.UI
 		}
 
 		/// <summary>
-		/// Hides the group, locks it and deactivates the object.
+		/// Hides the group and locks it; the object stays active, so it can still be found by its tag.
 		/// </summary>
 		public static void HideAndDeactivate(this CanvasGroup canvasGroup)
 		{
 			canvasGroup.alpha = 0f;
 			canvasGroup.DisableAllInteraction();
-			canvasGroup.gameObject.SetActive(false);
 		}
 	}
 }
