@@ -260,7 +260,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RateMeTakesStarsOnceAndInternetCheckRetryCloses()
+        public void RateMeTakesStarsOnce_AndTheMenuWithoutNetworkAsksToRetry()
         {
             LoadScene("MainMenu");
             RunSeconds(301);
@@ -279,7 +279,12 @@ namespace Game.Tests
             Press("Star5");
             Assert.Contains("open url", ConsoleOf(() => Press("Accept")));
 
-            Singleton<PopupManager>.Instance.ShowPopup<InternetCheckPopup>();
+            Application.TestReachability = NetworkReachability.NotReachable;
+            LoadScene("MainMenu");
+            Press("Retry");
+            RunSeconds(0.6f);
+            Assert.NotNull(Find<InternetCheckPopup>());
+            Application.TestReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Press("Retry");
             RunSeconds(0.6f);
             Assert.Null(Find<InternetCheckPopup>());

@@ -1,6 +1,9 @@
-// Stand-in for Unity's UnityEngine.Application: data folder (GAME_DATA_DIR), platform, log event; Quit ends the player's loop.
+// Stand-in for Unity's UnityEngine.Application: data folder (GAME_DATA_DIR), platform, network reachability, log event;
+// Quit ends the player's loop.
 using System;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
@@ -31,7 +34,19 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>
+        /// Stand-in only, for tests: when set, the answer of internetReachability. Only a test's own call may set it;
+        /// the game and the player never do.
+        /// </summary>
+        public static NetworkReachability? TestReachability;
+
+        /// <summary>Reachable while a network interface other than loopback is up (none is under unshare -rn).</summary>
+        public static NetworkReachability internetReachability => TestReachability ??
+            (NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up
+                && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
+
         public static string productName => "FightingGame";
 
         public static void Quit() => Engine.QuitRequested = true;

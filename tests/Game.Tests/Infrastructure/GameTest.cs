@@ -21,6 +21,7 @@ namespace Game.Tests.Infrastructure
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Runner.Reset();
             Localization.CurrentLanguage = "en";
+            Application.TestReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 
         /// <summary>Loads a scene through its registered builder (the frame it is built in runs too).</summary>
