@@ -1,13 +1,15 @@
 using System;
 using System.Collections;
 using Extensions.System;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Script of the game's first scene: settles the save mode (asking the player the first time),
 /// signs in when the mode is the signed-in one, loads the save, credits the time away, starts the
-/// energy clock and the ads, and then goes on to the logo scene.
+/// energy clock and the ads, downloads the character and stage definitions showing the progress,
+/// and then goes on to the logo scene.
 /// </summary>
 public class Preloader : MonoBehaviour
 {
@@ -21,6 +23,19 @@ public class Preloader : MonoBehaviour
     /// </summary>
     [SerializeField]
     private string logoSceneName = "Logo";
+
+    /// <summary>
+    /// Downloads every character and stage definition. A failed download goes on too: each
+    /// definition is asked for again when a fight needs it.
+    /// </summary>
+    [SerializeField]
+    private BundleDownloader bundleDownloader;
+
+    /// <summary>
+    /// Shows the download's progress.
+    /// </summary>
+    [SerializeField]
+    private TextMeshProUGUI progressText;
 
     /// <summary>
     /// The game manager whose clock and ads were started. It lives the whole run, so when the
@@ -72,6 +87,15 @@ public class Preloader : MonoBehaviour
             gameManager.StartTimeTracking();
             gameManager.AdsManager.Initialize();
         }
+
+        bundleDownloader.StartLoad();
+
+        do
+        {
+            yield return null;
+            progressText.text = bundleDownloader.Percentage;
+        }
+        while (!bundleDownloader.IsDone);
 
         SceneManager.LoadScene(logoSceneName);
     }

@@ -16,7 +16,7 @@ namespace Game.Tests
         {
             Runner.Reset();
             LoadScene("Preloader");
-            RunFrames(30);
+            RunSeconds(4);   // the definitions download at the start
         }
 
         [Fact]
@@ -28,7 +28,11 @@ namespace Game.Tests
 
             Do("press LocalModeButton");
             RunSeconds(1);
+            Assert.Matches("Progress: [1-9][0-9]?%", Screen());
+            RunSeconds(3);
             Assert.Equal("Logo", ActiveScene);
+            CharacterManager characters = Singleton<GameManager>.Instance.CharacterManager;
+            Assert.All(characters.GetAllIdentifiers(), id => Assert.True(characters.IsCharacterDownloaded(id)));
             Assert.Equal(0, PlayerPrefs.GetInt(Preloader.authModeKey));
             Assert.False(UM_GameServiceManager.Instance.IsConnected);
             Assert.Equal(new[] { 1, 17, 19 }, Array.ConvertAll(Data.unlockedCharacters, c => c.identifier));
@@ -88,7 +92,7 @@ namespace Game.Tests
 
             Restart();
             Assert.Equal(9, Data.currentEnergy);
-            Assert.InRange(Data.secondsToRechargeEnergy, 498, 500);
+            Assert.InRange(Data.secondsToRechargeEnergy, 495, 500);   // less the seconds of the start
         }
 
         [Fact]
