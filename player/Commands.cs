@@ -166,7 +166,7 @@ namespace Player
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The active scene, its active screens and popups with their texts, and other texts on screen.</summary>
+        /// <summary>The active scene, its active screens and popups with their texts, and other texts on screen (none under a see-through CanvasGroup).</summary>
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder("scene: " + SceneManager.GetActiveScene().name);
@@ -194,7 +194,7 @@ namespace Player
 
         private static void AppendTexts(StringBuilder sb, GameObject panel, GameObject go, HashSet<GameObject> panels, HashSet<Component> shown)
         {
-            if (go != panel && panels.Contains(go) || !go.activeInHierarchy) return;
+            if (go != panel && panels.Contains(go) || !go.activeInHierarchy || go.GetComponent<CanvasGroup>() is CanvasGroup g && g.alpha == 0) return;
             foreach (Component c in go.GetComponents<Component>())
                 if (!shown.Contains(c) && TextOf(c) is string text)
                 {
