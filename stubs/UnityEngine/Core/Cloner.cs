@@ -48,7 +48,6 @@ namespace UnityEngine
                 {
                     t.parentTransform = parent;
                     parent.children.Add(t);
-                    copy.sceneHandle = parent.gameObject.sceneHandle;
                 }
                 if (at.HasValue)
                 {

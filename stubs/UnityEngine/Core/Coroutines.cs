@@ -13,7 +13,6 @@ namespace UnityEngine
 
         internal readonly MonoBehaviour owner;
         internal readonly string methodName;
-        internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal Wait wait;
@@ -25,11 +24,8 @@ namespace UnityEngine
         {
             this.owner = owner;
             this.methodName = methodName;
-            root = routine;
             stack.Push(routine);
         }
-
-        internal bool Runs(IEnumerator routine) => ReferenceEquals(root, routine);
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -81,30 +77,8 @@ namespace UnityEngine
         public override bool keepWaiting => predicate();
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        private bool done;
-        private Action<AsyncOperation> onCompleted;
-
-        public AsyncOperation() : this(true) { }
-        internal AsyncOperation(bool done) => this.done = done;
-
-        public bool isDone => done;
-        public float progress => done ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else onCompleted += value; }
-            remove => onCompleted -= value;
-        }
-
-        internal void Complete()
-        {
-            done = true;
-            onCompleted?.Invoke(this);
-        }
-    }
+    // Every operation here is done when it is made.
+    public class AsyncOperation : YieldInstruction { }
 
     // Runs the coroutines of all behaviours; Engine.Frame calls Resume once a frame and EndOfFrame at its end.
     internal static class Coroutines
@@ -153,7 +127,7 @@ namespace UnityEngine
                 case Coroutine.Wait.Seconds: return Time.frameCount > c.yieldFrame && Time.timeAsDouble >= c.until;
                 case Coroutine.Wait.EndOfFrame: return Time.frameCount >= c.yieldFrame;
                 case Coroutine.Wait.Routine: return ((Coroutine)c.waitingOn).done;
-                case Coroutine.Wait.Operation: return ((AsyncOperation)c.waitingOn).isDone;
+                case Coroutine.Wait.Operation: return true;   // done when made
                 default: return Time.frameCount > c.yieldFrame;
             }
         }

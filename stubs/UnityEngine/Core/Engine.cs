@@ -23,9 +23,7 @@ namespace UnityEngine
         private static int buildingAssets;   // > 0 while a prefab template is built
         private static int suspended;        // > 0 while a scene or a copy is put together: Awake waits
         private static string pendingScene;
-        private static AsyncOperation pendingOperation;
 
-        internal const int DontDestroyHandle = 1;
         internal static int activeScene;
 
         public static bool QuitRequested { get; internal set; }
@@ -67,7 +65,6 @@ namespace UnityEngine
             activeScene = 2;
             buildingAssets = suspended = 0;
             pendingScene = null;
-            pendingOperation = null;
             phase = Phase.Idle;
             QuitRequested = false;
             MissingScene = DefaultMissingScene;
@@ -125,7 +122,6 @@ namespace UnityEngine
         {
             if (buildingAssets > 0) go.isAsset = true;
             else live.Add(go);
-            go.sceneHandle = activeScene;
         }
 
         internal static IEnumerable<GameObject> LiveObjects()
@@ -292,19 +288,13 @@ namespace UnityEngine
             return -1;
         }
 
-        internal static void RequestScene(string name, AsyncOperation operation)
-        {
-            pendingScene = name;
-            pendingOperation = operation;
-        }
+        internal static void RequestScene(string name) => pendingScene = name;
 
         private static void LoadPendingScene()
         {
-            if (pendingScene == null || (pendingOperation != null && !pendingOperation.allowSceneActivation)) return;
+            if (pendingScene == null) return;
             string name = pendingScene;
-            AsyncOperation operation = pendingOperation;
             pendingScene = null;
-            pendingOperation = null;
             if (!scenes.TryGetValue(name, out Action build))
             {
                 MissingScene?.Invoke(name);
@@ -322,7 +312,6 @@ namespace UnityEngine
                 if (go.transform.parent == null) Activate(go);
             Scene loaded = SceneManager.GetActiveScene();
             SceneManager.RaiseLoaded(old, loaded);
-            operation?.Complete();
         }
     }
 }

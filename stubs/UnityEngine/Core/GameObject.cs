@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject: components, active state, tags and the static Find queries.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -10,7 +9,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;       // part of a prefab template: no messages, not found by Find
         internal bool keptOnLoad;    // DontDestroyOnLoad
-        internal int sceneHandle;
         private bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -36,17 +34,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene
-        {
-            get
-            {
-                GameObject root = transform.root.gameObject;
-                return new Scene(root.keptOnLoad ? Engine.DontDestroyHandle : root.sceneHandle);
-            }
-        }
-
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SetActive(bool value)
         {
             if (active == value) return;
@@ -83,29 +70,13 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), false, false, true));
-        public Component[] GetComponents(Type type) => Collect(type, false, false, true).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) => First(Collect(type, true, includeInactive, false));
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Cast<T>(Collect(typeof(T), true, includeInactive, false));
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect(type, true, includeInactive, false).ToArray();
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
 
         // Components of this object (and of its children, depth first), skipping inactive objects unless asked.
         internal List<Component> Collect(Type type, bool children, bool includeInactive, bool evenIfInactive)

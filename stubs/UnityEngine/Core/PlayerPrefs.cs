@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: ints, floats and strings kept in a JSON file under Application.persistentDataPath.
+// Stand-in for Unity's UnityEngine.PlayerPrefs: ints and strings kept in a JSON file under Application.persistentDataPath.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -15,13 +15,10 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
@@ -38,7 +35,7 @@ namespace UnityEngine
             Save();
         }
 
-        // Each key is written as {"int": 1}, {"float": 1.5} or {"string": "x"}; the file is replaced whole.
+        // Each key is written as {"int": 1} or {"string": "x"}; the file is replaced whole.
         public static void Save()
         {
             string path = FilePath, temp = path + ".tmp";
@@ -50,7 +47,6 @@ namespace UnityEngine
                 {
                     w.WriteStartObject(pair.Key);
                     if (pair.Value is int i) w.WriteNumber("int", i);
-                    else if (pair.Value is float f) w.WriteNumber("float", f);
                     else w.WriteString("string", (string)pair.Value);
                     w.WriteEndObject();
                 }
@@ -66,7 +62,7 @@ namespace UnityEngine
             using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath));
             foreach (JsonProperty p in doc.RootElement.EnumerateObject())
                 foreach (JsonProperty v in p.Value.EnumerateObject())
-                    read[p.Name] = v.Name == "int" ? v.Value.GetInt32() : v.Name == "float" ? v.Value.GetSingle() : (object)v.Value.GetString();
+                    read[p.Name] = v.Name == "int" ? v.Value.GetInt32() : (object)v.Value.GetString();
             return read;
         }
 

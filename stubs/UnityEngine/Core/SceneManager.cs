@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
@@ -15,12 +15,9 @@ namespace UnityEngine.SceneManagement
         public string name => Known ? Engine.loadedScenes[h - 1].name : null;
         public int buildIndex => Known ? Engine.loadedScenes[h - 1].buildIndex : -1;
         public string path => Known ? "Assets/Scenes/" + name + ".unity" : "";
-        public int handle => h;
 
         public bool IsValid() => Known;
 
-        public static bool operator ==(Scene a, Scene b) => a.h == b.h;
-        public static bool operator !=(Scene a, Scene b) => a.h != b.h;
         public override bool Equals(object other) => other is Scene s && s.h == h;
         public override int GetHashCode() => h;
     }
@@ -37,21 +34,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) => GetActiveScene();
 
-        public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, null);
+        public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(Engine.SceneName(sceneBuildIndex));
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            AsyncOperation operation = new AsyncOperation(false);
-            Engine.RequestScene(sceneName, operation);
-            return operation;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Engine.SceneName(sceneBuildIndex));
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex);
 
         internal static void RaiseUnloaded(Scene old) => sceneUnloaded?.Invoke(old);
 
