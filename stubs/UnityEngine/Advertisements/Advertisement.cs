@@ -5,9 +5,8 @@ namespace UnityEngine.Advertisements
 {
     public enum ShowResult
     {
-        Failed,
-        Skipped,
-        Finished
+        Failed = 0,
+        Finished = 2
     }
 
     public class ShowOptions

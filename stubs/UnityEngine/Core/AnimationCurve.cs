@@ -34,19 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => points.Count;
-        public Keyframe this[int index] => points[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            int i = points.FindIndex(k => k.time > key.time);
-            if (i < 0) i = points.Count;
-            points.Insert(i, key);
-            return i;
-        }
-
         public float Evaluate(float time)
         {
             if (points.Count == 0) return 0f;
@@ -61,12 +48,6 @@ namespace UnityEngine
             float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
             return (2 * t3 - 3 * t2 + 1) * k0.value + (t3 - 2 * t2 + t) * k0.outTangent * dt
                  + (-2 * t3 + 3 * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
     }
 }

@@ -6,15 +6,15 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, (Vector3 position, Quaternion rotation)? at)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             switch (original)
             {
                 case GameObject go:
-                    return CopyHierarchy(go, parent, worldSpace, at, out _);
+                    return CopyHierarchy(go, parent, out _);
                 case Component c:
-                    CopyHierarchy(c.gameObject, parent, worldSpace, at, out Dictionary<object, object> map);
+                    CopyHierarchy(c.gameObject, parent, out Dictionary<object, object> map);
                     return (Object)map[c];
                 case ScriptableObject so:
                     ScriptableObject soCopy = ScriptableObject.CreateRaw(so.GetType());
@@ -31,8 +31,7 @@ namespace UnityEngine
 
         private static Dictionary<object, object> NewMap() => new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 
-        private static GameObject CopyHierarchy(GameObject original, Transform parent, bool worldSpace,
-            (Vector3 position, Quaternion rotation)? at, out Dictionary<object, object> map)
+        private static GameObject CopyHierarchy(GameObject original, Transform parent, out Dictionary<object, object> map)
         {
             Dictionary<object, object> m = NewMap();
             map = m;
@@ -48,16 +47,6 @@ namespace UnityEngine
                 {
                     t.parentTransform = parent;
                     parent.children.Add(t);
-                }
-                if (at.HasValue)
-                {
-                    t.position = at.Value.position;
-                    t.rotation = at.Value.rotation;
-                }
-                else if (parent != null && worldSpace)
-                {
-                    t.position = original.transform.position;
-                    t.rotation = original.transform.rotation;
                 }
                 result = copy;
             });

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -30,9 +28,7 @@ namespace UnityEngine
             return asset;
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Load(path, type));
+        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path, typeof(Object)));
 
         internal static void ClearCache() => files.Clear();
 
@@ -108,7 +104,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) => data = bytes;
 
         public string text => Encoding.UTF8.GetString(data);
-        public byte[] bytes => data;
 
         public override string ToString() => text;
     }
