@@ -13,11 +13,10 @@ namespace ControlFreak2
     {
         public enum ControlState
         {
-            Neutral,
-            Pressed
+            Neutral
         }
 
-        private Color[] stateColors = new Color[2];
+        private Color[] stateColors = new Color[1];
 
         public void SetStateColor(ControlState state, Color color)
         {

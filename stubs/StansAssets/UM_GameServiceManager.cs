@@ -5,17 +5,9 @@ using UnityEngine;
 
 public class UM_GameServiceManager : SA.Common.Pattern.Singleton<UM_GameServiceManager>
 {
-    private const string LocalPlayerId = "local-player";
-
     private readonly HashSet<string> unlockedAchievements = new HashSet<string>();
 
     public bool IsConnected { get; private set; }
-
-    /// <summary>The signed-in player's id, or null before Connect.</summary>
-    public string PlayerId
-    {
-        get { return IsConnected ? LocalPlayerId : null; }
-    }
 
     /// <summary>Signs in the local player at once.</summary>
     public void Connect()

@@ -15,11 +15,5 @@ namespace Extensions.Attributes
 		{
 			this.message = message;
 		}
-
-		public string Message {
-			get {
-				return message;
-			}
-		}
 	}
 }

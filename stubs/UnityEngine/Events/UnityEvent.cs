@@ -17,9 +17,8 @@ namespace UnityEngine.Events
         protected List<Delegate> Calls => calls ??= new List<Delegate>();
 
         protected void Add(Delegate call) => Calls.Add(call);
-        protected void Remove(Delegate call) => Calls.Remove(call);
 
-        // A listener added or removed while the event runs takes effect at the next Invoke.
+        // A listener added while the event runs takes effect at the next Invoke.
         protected Delegate[] Snapshot() => Calls.ToArray();
     }
 
@@ -27,7 +26,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
 
         public void Invoke()
         {
@@ -39,7 +37,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {

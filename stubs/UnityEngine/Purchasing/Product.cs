@@ -1,13 +1,10 @@
-// Stand-in for Unity IAP's Product, ProductDefinition, ProductCollection and ProductType.
-using System.Linq;
-
+// Stand-in for Unity IAP's Product, ProductDefinition and ProductType.
 namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public class ProductDefinition
@@ -32,28 +29,7 @@ namespace UnityEngine.Purchasing
 
         public ProductDefinition definition { get; private set; }
         public bool availableToPurchase { get; private set; }
-        /// <summary>True once a non-consumable or subscription was paid for (only ever under TestPays).</summary>
+        /// <summary>True once a non-consumable was paid for (only ever under TestPays).</summary>
         public bool hasReceipt { get; internal set; }
-    }
-
-    public class ProductCollection
-    {
-        private readonly Product[] products;
-
-        internal ProductCollection(Product[] products)
-        {
-            this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return products; }
-        }
-
-        /// <summary>The product with that id, or null.</summary>
-        public Product WithID(string id)
-        {
-            return products.FirstOrDefault(p => p.definition.id == id);
-        }
     }
 }

@@ -4,11 +4,9 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
+    // The stand-in store never fails to initialize, so no reason is ever given.
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseFailureReason
@@ -19,8 +17,7 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public class PurchaseEventArgs
@@ -43,8 +40,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
-        ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
     }
 
@@ -80,21 +75,20 @@ namespace UnityEngine.Purchasing
     internal sealed class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
         private readonly IStoreListener listener;
+        private readonly Product[] products;
 
         public StandInStore(IStoreListener listener, ConfigurationBuilder builder)
         {
             this.listener = listener;
-            products = new ProductCollection(builder.products.Select(d => new Product(d, true)).ToArray());
+            products = builder.products.Select(d => new Product(d, true)).ToArray();
         }
-
-        public ProductCollection products { get; private set; }
 
         public void InitiatePurchase(string productId)
         {
-            InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
+            InitiatePurchase(products.FirstOrDefault(p => p.definition.id == productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
         }
 
-        public void InitiatePurchase(Product product)
+        private void InitiatePurchase(Product product)
         {
             if (!product.availableToPurchase)
             {
@@ -118,7 +112,7 @@ namespace UnityEngine.Purchasing
 
         public void RestoreTransactions(Action<bool> callback)
         {
-            foreach (Product product in products.all.Where(p => p.hasReceipt))
+            foreach (Product product in products.Where(p => p.hasReceipt))
             {
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
