@@ -49,17 +49,6 @@ public class AudioManager : Singleton<AudioManager>
 
     private void Awake()
     {
-        // Made without its prefab, the manager brings its own sources.
-        if (musicSource == null)
-        {
-            musicSource = gameObject.AddComponent<AudioSource>();
-        }
-
-        if (effectsSource == null)
-        {
-            effectsSource = gameObject.AddComponent<AudioSource>();
-        }
-
         musicSource.playOnAwake = false;
         musicSource.loop = true;
         effectsSource.playOnAwake = false;
