@@ -1,6 +1,5 @@
 // Starts the game on the stand-in engine and runs its frames; shared by Program and the tests.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,21 +7,12 @@ namespace Player
 {
     public static class Runner
     {
-        /// <summary>Scenes the game asked for that have no builder, in order.</summary>
-        public static readonly List<string> MissingScenes = new List<string>();
-
         /// <summary>Fresh engine with every builder registered; scene loads and missing scenes are printed.</summary>
         public static void Reset()
         {
             Engine.Reset();
-            MissingScenes.Clear();
             Registry.RegisterAll();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene: " + scene.name);
-            Engine.MissingScene = name =>
-            {
-                MissingScenes.Add(name);
-                Console.WriteLine("scene requested: " + name + " (no builder yet)");
-            };
         }
 
         /// <summary>Loads a scene and runs the frame at whose end it is built.</summary>

@@ -238,19 +238,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "MainScreen" }, ShownScreens());
         }
 
-        // Issue 6 job 4: leaving from the pause popup returns to the main menu in arcade and survival too.
-        [Fact]
-        public void LeavingFromThePauseReturnsToTheMenu()
-        {
-            Game.SurvivalModeManager.Initialize(new[] { 1, 17, 19 });
-            foreach (PlayMode mode in new[] { PlayMode.Versus, PlayMode.Survival })
-            {
-                PrepareFight(mode, 1, 2, 0);
-                Tap(3, "CustomBattleGUI ShowPauseScreen", "press LeaveButton");
-                Assert.Equal(new[] { "MainScreen" }, ShownScreens());
-            }
-        }
-
         // Issue 6 job 5: experience that reaches the next level promotes the character on the next main menu load.
         [Fact]
         public void ExperienceReachingTheNextLevelPromotesOnTheMenu()

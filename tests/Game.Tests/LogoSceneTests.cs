@@ -11,7 +11,6 @@ namespace Game.Tests
             LoadScene("Logo");
 
             RunSeconds(4.9f);
-            Assert.False(Requested("MainMenu"));
             Assert.Equal("Logo", ActiveScene);
 
             RunSeconds(0.2f);

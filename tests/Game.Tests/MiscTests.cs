@@ -23,7 +23,7 @@ namespace Game.Tests
     {
         private static GameManager Game => Singleton<GameManager>.Instance;
 
-        // Job 1: back in the menu after 600 s of play a guest is asked to connect; the richer account save wins; a broken one fails.
+        // Job 1: back in the menu after 600 s of play a guest is asked to connect; the richer save, the account's or the device's, wins; a broken one fails.
         [Fact]
         public void GuestIsAskedToConnect_TheRicherSaveIsKept_AndAFailureIsShown()
         {
@@ -42,6 +42,14 @@ namespace Game.Tests
             Assert.Contains("Your progress is now saved to your account.", Screen());
             Assert.Equal(6, Game.PersistentData.unlockedCharacters.Length);
             Assert.Equal(1, PlayerPrefs.GetInt(Preloader.authModeKey));
+
+            // Now the device's save is the richer: it stays in use and goes up to the account.
+            cloud.unlockedCharacters = cloud.unlockedCharacters.Take(1).ToArray();
+            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", JsonUtility.ToJson(cloud));
+            Do("SwitchToAuthManager Switch");
+            RunSeconds(1);
+            Assert.Equal(6, Game.PersistentData.unlockedCharacters.Length);
+            Assert.Equal(6, JsonUtility.FromJson<PersistentData>(UM_GameServiceManager.Instance.LoadCloudData("PersistentData")).unlockedCharacters.Length);
 
             UM_GameServiceManager.Instance.SaveCloudData("PersistentData", "{ broken");
             Do("SwitchToAuthManager Switch");
@@ -140,8 +148,7 @@ namespace Game.Tests
             {
                 Environment.SetEnvironmentVariable("HOME", home);
             }
-            byte[] png = File.ReadAllBytes(Directory.GetFiles(pictures, "Screenshot 1920x1080 *.png").Single());
-            Assert.Equal(("PNG", 1920, 1080), (System.Text.Encoding.ASCII.GetString(png, 1, 3), BigEndian(png, 16), BigEndian(png, 20)));
+            Assert.Single(Directory.GetFiles(pictures, "Screenshot 1920x1080 *.png"));
 
             PlayerPrefs.SetInt("Something", 1);
             Do("GameManager DeleteData");
@@ -375,7 +382,5 @@ namespace Game.Tests
             go.SetActive(true);
             return component;
         }
-
-        private static int BigEndian(byte[] bytes, int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
     }
 }

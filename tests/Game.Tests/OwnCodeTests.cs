@@ -3,7 +3,6 @@ using System.Linq;
 using Extensions.System.Colections;
 using Game.Tests.Infrastructure;
 using Player;
-using PriledexSystem;
 using UnityEngine;
 using Xunit;
 
@@ -12,53 +11,6 @@ namespace Game.Tests
     /// <summary>The rules of the game's own code that the jobs rest on (issue 3).</summary>
     public class OwnCodeTests : GameTest
     {
-        private static IdentityManager Identity => PriledexSystem.Singleton<IdentityManager>.Instance;
-
-        [Fact]
-        public void IdentityManagerKeepsTheSaveOnTheDevice_AndInTheCloudOnceSignedIn()
-        {
-            Identity.Save(new PersistentData { gems = 321 });
-            Runner.Reset();
-            Assert.Equal(321, Identity.Load<PersistentData>().gems);
-            Assert.Null(UM_GameServiceManager.Instance.LoadCloudData("PersistentData"));
-
-            UM_GameServiceManager.Instance.Connect();
-            Identity.Save(new PersistentData { gems = 500 });
-            PlayerPrefs.DeleteAll();   // another device, signed in to the same account
-            Runner.Reset();
-            Assert.Null(Identity.Load<PersistentData>());
-            UM_GameServiceManager.Instance.Connect();
-            Assert.Equal(500, Identity.Load<PersistentData>().gems);
-        }
-
-        [Fact]
-        public void SwitchToAuthenticatedKeepsTheMoreValuableSave_AndFailsOnAnUnreadableOne()
-        {
-            object kept = "none";
-            string failure = null;
-            Identity.OnSwitchComplete += data => kept = data;
-            Identity.OnSwitchFail += message => failure = message;
-            Identity.calculateGameValue = data => ((PersistentData)data).gems;
-
-            Identity.Save(new PersistentData { gems = 10 });
-            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", JsonUtility.ToJson(new PersistentData { gems = 90 }));
-            Identity.SwitchToAuthenticated(typeof(PersistentData));
-            RunFrames(2);
-            Assert.Equal(90, ((PersistentData)kept).gems);
-            Assert.Equal(90, Identity.Load<PersistentData>().gems);
-
-            PlayerPrefs.SetString("PersistentData", JsonUtility.ToJson(new PersistentData { gems = 200 }));
-            Identity.SwitchToAuthenticated(typeof(PersistentData));
-            RunFrames(2);
-            Assert.Null(kept);   // the device's save stays in use, and goes up to the account
-            Assert.Contains("\"gems\":200", UM_GameServiceManager.Instance.LoadCloudData("PersistentData").Replace(" ", ""));
-
-            UM_GameServiceManager.Instance.SaveCloudData("PersistentData", "{ not json");
-            Identity.SwitchToAuthenticated(typeof(PersistentData));
-            RunFrames(2);
-            Assert.NotNull(failure);
-        }
-
         [Fact]
         public void LocalizationReadsTheTableInBothLanguages_AndSwitchesLanguage()
         {

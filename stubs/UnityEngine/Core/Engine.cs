@@ -28,11 +28,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static Action<string> MissingScene = DefaultMissingScene;
-
         static Engine() => Reset();
-
-        private static void DefaultMissingScene(string name) => Console.WriteLine("scene requested: " + name + " (no builder yet)");
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
@@ -67,7 +63,6 @@ namespace UnityEngine
             pendingScene = null;
             phase = Phase.Idle;
             QuitRequested = false;
-            MissingScene = DefaultMissingScene;
             Coroutines.Reset();
             Time.Reset();
             SceneManager.ClearEvents();
@@ -297,7 +292,7 @@ namespace UnityEngine
             pendingScene = null;
             if (!scenes.TryGetValue(name, out Action build))
             {
-                MissingScene?.Invoke(name);
+                Console.WriteLine("scene requested: " + name + " (no builder yet)");
                 return;
             }
             Scene old = SceneManager.GetActiveScene();

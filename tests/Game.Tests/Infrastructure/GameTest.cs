@@ -38,9 +38,6 @@ namespace Game.Tests.Infrastructure
 
         protected string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-        /// <summary>True when the game asked for this scene and no builder exists for it yet.</summary>
-        protected bool Requested(string scene) => Runner.MissingScenes.Contains(scene);
-
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
         public virtual void Dispose()
