@@ -23,18 +23,12 @@ namespace UnityEngine
         private static int buildingAssets;   // > 0 while a prefab template is built
         private static int suspended;        // > 0 while a scene or a copy is put together: Awake waits
         private static string pendingScene;
-        private static AsyncOperation pendingOperation;
 
-        internal const int DontDestroyHandle = 1;
         internal static int activeScene;
 
         public static bool QuitRequested { get; internal set; }
 
-        public static Action<string> MissingScene = DefaultMissingScene;
-
         static Engine() => Reset();
-
-        private static void DefaultMissingScene(string name) => Console.WriteLine("scene requested: " + name + " (no builder yet)");
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
@@ -67,10 +61,8 @@ namespace UnityEngine
             activeScene = 2;
             buildingAssets = suspended = 0;
             pendingScene = null;
-            pendingOperation = null;
             phase = Phase.Idle;
             QuitRequested = false;
-            MissingScene = DefaultMissingScene;
             Coroutines.Reset();
             Time.Reset();
             SceneManager.ClearEvents();
@@ -125,7 +117,6 @@ namespace UnityEngine
         {
             if (buildingAssets > 0) go.isAsset = true;
             else live.Add(go);
-            go.sceneHandle = activeScene;
         }
 
         internal static IEnumerable<GameObject> LiveObjects()
@@ -292,22 +283,16 @@ namespace UnityEngine
             return -1;
         }
 
-        internal static void RequestScene(string name, AsyncOperation operation)
-        {
-            pendingScene = name;
-            pendingOperation = operation;
-        }
+        internal static void RequestScene(string name) => pendingScene = name;
 
         private static void LoadPendingScene()
         {
-            if (pendingScene == null || (pendingOperation != null && !pendingOperation.allowSceneActivation)) return;
+            if (pendingScene == null) return;
             string name = pendingScene;
-            AsyncOperation operation = pendingOperation;
             pendingScene = null;
-            pendingOperation = null;
             if (!scenes.TryGetValue(name, out Action build))
             {
-                MissingScene?.Invoke(name);
+                Console.WriteLine("scene requested: " + name + " (no builder yet)");
                 return;
             }
             Scene old = SceneManager.GetActiveScene();
@@ -322,7 +307,6 @@ namespace UnityEngine
                 if (go.transform.parent == null) Activate(go);
             Scene loaded = SceneManager.GetActiveScene();
             SceneManager.RaiseLoaded(old, loaded);
-            operation?.Complete();
         }
     }
 }
