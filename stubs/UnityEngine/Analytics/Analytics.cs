@@ -1,5 +1,6 @@
-// Stand-in for Unity Analytics (UnityEngine.Analytics.Analytics): takes the events it is given and sends nothing.
+// Stand-in for Unity Analytics (UnityEngine.Analytics.Analytics): records the events it is given in the log and sends nothing.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Analytics
 {
@@ -7,6 +8,7 @@ namespace UnityEngine.Analytics
     {
         public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
+            Debug.Log("[Analytics] " + customEventName + ": " + string.Join(", ", eventData.Select(pair => pair.Key + "=" + pair.Value)));
         }
     }
 }
