@@ -231,8 +231,12 @@ public class ScreenManager : Singleton<ScreenManager>
             {
                 currentScreen.Hide();
             }
-            // The old screen hides while the new one waits, for transitionTime seconds.
-            yield return new WaitForSeconds(transitionTime);
+            // The old screen hides while the new one waits, for transitionTime seconds (the first
+            // switch, with none, completes at once).
+            if (transitionTime > 0.0f)
+            {
+                yield return new WaitForSeconds(transitionTime);
+            }
             screens[screenIndex].Show();
             currentScreen = screens[screenIndex];
             OnScreenSwitch(screenIndex);

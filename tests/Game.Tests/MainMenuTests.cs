@@ -46,6 +46,17 @@ namespace Game.Tests
             Assert.DoesNotContain("popup SettingsPopup", Screen());
         }
 
+        // The first screen shows as the scene starts, so a switch asked for in its first frame (a tap, a client's connection) is taken.
+        [Fact]
+        public void SwitchFromTheScenesFirstFrameIsTaken()
+        {
+            LoadScene("MainMenu");
+            RunFrames(1);
+            Do("SplashScreen PointerUpAction");
+            RunSeconds(2.5f);
+            Assert.Equal(new[] { "MainScreen" }, ShownScreens());
+        }
+
         // Issue 4 job 4: music and sound off (applied and saved), language, connecting the account, the cheats panel.
         [Fact]
         public void SettingsSwitchSoundsLanguageAccountAndOpenCheats()
