@@ -30,13 +30,13 @@ public class VersusModeEndPopup : Popup
         // from that side instead.
         float hitsForLocalPlayer = UFE.GetPlayer1().currentLifePoints;
         GameCharacter localCharacter = GameManager.Instance.FightManager.PlayerGameCharacter;
-        int foeLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
+        int playerEffectiveLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
 
         if (GameManager.Instance.gameMode == PlayMode.Online && !GameManager.Instance.isNetworkHost)
         {
             hitsForLocalPlayer = UFE.GetPlayer2().currentLifePoints;
             localCharacter = GameManager.Instance.FightManager.FoeGameCharacter;
-            foeLevel = GameManager.Instance.FightManager.PlayerEffectiveLevel;
+            playerEffectiveLevel = GameManager.Instance.FightManager.PlayerEffectiveLevel;
         }
 
         // Any life above 0.001 counts as a win.
@@ -44,7 +44,6 @@ public class VersusModeEndPopup : Popup
         {
             // Experience scales with the foe's effective level: below 2 gives 20, 2 to 3 gives 35,
             // 4 and up gives 50.
-            int playerEffectiveLevel = foeLevel;
             int gainedExperience = 20;
 
             if (playerEffectiveLevel >= 2)
