@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Extensions.System;
 using UnityEngine;
 
@@ -23,6 +24,7 @@ public class FightManager : MonoBehaviour
     private bool isFoeLevelOverriden;
     private int foeLevelOverrideValue;
     private int loadedCharacters;
+    private List<int> awaitedCharacters = new List<int>();
     private bool loadedStage;
 
     public GameCharacter PlayerGameCharacter {
@@ -91,6 +93,7 @@ public class FightManager : MonoBehaviour
             StopAllCoroutines();
 
             loadedCharacters = 0;
+            awaitedCharacters.Clear();
             loadedStage = false;
 
             StartCoroutine(StartPreparingFight(characterId0, characterId1, stageId));
@@ -136,15 +139,22 @@ public class FightManager : MonoBehaviour
 
     private void OnCharacterDownloadFailed(string message)
     {
-        StopAllCoroutines();
-        OnFightPreparationFail(string.Format("One of the characters was not loaded. {0}", message));
+        // Only a preparation still waiting for a character fails; the message does not say which
+        // character failed.
+        if (awaitedCharacters.Count > 0) {
+            awaitedCharacters.Clear();
+            StopAllCoroutines();
+            OnFightPreparationFail(string.Format("One of the characters was not loaded. {0}", message));
+        }
     }
 
     private void OnCharacterDownloadSucceded(int characterId)
     {
-        // Counts every character download success, including ones this manager did not ask for,
-        // which can end the wait early.
-        loadedCharacters++;
+        // Counts only the characters this preparation waits for, each request once, so another
+        // download cannot end the wait early.
+        if (awaitedCharacters.Remove(characterId)) {
+            loadedCharacters++;
+        }
     }
 
     public IEnumerator StartPreparingFight(int characterId1, int characterId2, int stageId)
@@ -157,6 +167,7 @@ public class FightManager : MonoBehaviour
         }
         else
         {
+            awaitedCharacters.Add(characterId1);
             Singleton<GameManager>.Instance.CharacterManager.RetrieveFullCharacter(characterId1);
         }
 
@@ -166,6 +177,7 @@ public class FightManager : MonoBehaviour
         }
         else
         {
+            awaitedCharacters.Add(characterId2);
             Singleton<GameManager>.Instance.CharacterManager.RetrieveFullCharacter(characterId2);
         }
 
