@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Extensions.System;
 using UnityEngine;
@@ -15,6 +16,12 @@ public class DynamicAssetManager : MonoBehaviour
     /// returned before the coroutine runs, so callers can record it before any event fires.
     /// </summary>
     private static int currentAssetId = 0;
+
+    /// <summary>
+    /// The URIs of the bundles loaded now. A loaded bundle cannot be loaded again, so a request for
+    /// one of them waits until the request holding it unloads it.
+    /// </summary>
+    private HashSet<string> loadedBundleUris = new HashSet<string>();
 
     public event Action<int, string> OnAssetLoadError = (a, b) => { };
     public event Action<int, UnityEngine.Object> OnAssetLoadSuccess = (a, b) => { };
@@ -106,13 +113,19 @@ public class DynamicAssetManager : MonoBehaviour
                 // The bytes are written to disk first and then loaded from the file. Download and
                 // cache-hit paths therefore share one loading step.
                 File.WriteAllBytes(bundleFilePath, www.bytes);
+                www.Dispose();
             } else {
                 string requestFailMessage = string.Format("[DynamicAssetManager] The asset '{1}' from bundle at uri '{0}' was not loaded. Error message: {2}", bundleUri, assetName, www.error);
+                www.Dispose();
                 OnAssetLoadError(id, requestFailMessage);
                 Debug.LogWarning(requestFailMessage);
                 yield break;
             }
         }
+
+        while (loadedBundleUris.Contains(bundleUri))
+            yield return null;
+        loadedBundleUris.Add(bundleUri);
 
         AssetBundleCreateRequest bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(CacheFolder, bundleUri.SHA256AsString()));
         yield return bundleLoadRequest;
@@ -137,13 +150,13 @@ public class DynamicAssetManager : MonoBehaviour
             OnAssetLoadError(id, requestFailMessage);
             Debug.LogWarning(requestFailMessage);
         }
+        loadedBundleUris.Remove(bundleUri);
     }
 
     private IEnumerator StartLoadingResourceAsync<T>(string assetName, int id) where T : UnityEngine.Object
     {
-        // Loads without a type filter; the cast below throws InvalidCastException if an object of
-        // another type has this name.
-        ResourceRequest request = Resources.LoadAsync(assetName);
+        // Loads with a type filter, so an object of another type with this name is not taken.
+        ResourceRequest request = Resources.LoadAsync<T>(assetName);
         yield return request;
 
         T asset = (T) request.asset;

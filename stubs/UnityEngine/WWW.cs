@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -29,6 +29,9 @@ namespace UnityEngine
         public byte[] bytes => isDone ? result : new byte[0];
 
         public override bool keepWaiting => !isDone;
+
+        // Releases the downloaded bytes.
+        public void Dispose() => result = new byte[0];
 
         private async Task Fetch()
         {

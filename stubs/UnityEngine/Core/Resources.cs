@@ -28,7 +28,7 @@ namespace UnityEngine
             return asset;
         }
 
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path, typeof(Object)));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Load(path, typeof(T)));
 
         internal static void ClearCache() => files.Clear();
 
