@@ -37,7 +37,8 @@ public class CsvRow : IEnumerable<string>
 				itemText = itemText.Substring(1);
 			}
 
-			if (isQuoted && textItem.EndsWith("\""))
+			// A lone quote that opened the field is not also its closing quote.
+			if (isQuoted && textItem.EndsWith("\"") && itemText.Length > 0)
 			{
 				isQuoted = false;
 				// Only the outer quotes are stripped; doubled quotes inside stay as they are.

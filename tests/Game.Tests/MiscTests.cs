@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using ControlFreak2;
@@ -58,7 +60,8 @@ namespace Game.Tests
         }
 
         // Job 2, and its rules: a file:// bundle is downloaded once into the cache (named by its address), then read from there;
-        // a missing bundle (a cache miss that cannot download) or asset fails the fight preparation with the load error.
+        // a missing bundle (a cache miss that cannot download) or asset fails the fight preparation with the load error;
+        // another character's download does not end the preparation's wait.
         [Fact]
         public void BundleDefinitionsPrepareTheFightFromTheCache_AndAMissingBundleOrAssetFailsIt()
         {
@@ -78,6 +81,25 @@ namespace Game.Tests
             Assert.EndsWith("'ShadowFox' from bundle at uri '" + uri + "' was not loaded. Error message: The asset was not found inside the bundle.", Fight(3, outcomes));
             Assert.StartsWith("One of the characters was not loaded. Unable to download character definition. [DynamicAssetManager] The asset 'Titan'", Fight(2, outcomes));
             Assert.Single(Directory.GetFiles(Path.Combine(DataDir, "cache")));
+
+            // The fight waits for its own character from a server that has not answered yet, not for another download.
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            BundlePath(4, "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/heroes.bundle", "Volt");
+            int count = outcomes.Count;
+            Game.FightManager.RequestFight(4, 1, 0);
+            Game.CharacterManager.RetrieveFullCharacter(5);
+            RunFrames(10);
+            server.Stop();
+            RunUntil(() => outcomes.Count > count);
+            Assert.StartsWith("One of the characters was not loaded. Unable to download character definition. [DynamicAssetManager] The asset 'Volt'", outcomes[count]);
+
+            // A Resources request takes the asset of the asked type: an image's sprite.
+            UnityEngine.Object loaded = null;
+            Game.DynamicAssetManager.OnAssetLoadSuccess += (id, asset) => loaded = asset;
+            Game.DynamicAssetManager.LoadAssetFromResourcesAsync<Sprite>("Portraits/Blank");
+            RunFrames(2);
+            Assert.IsType<Sprite>(loaded);
         }
 
         // Job 2: BundleDownloader loads every character and stage definition in turn, with its progress, or stops at a failure.
@@ -296,6 +318,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "" }, csv[2]);
             Assert.Equal(new[] { "q", "a,b,c" }, csv[3]);
             Assert.Equal(new[] { "a", "b" }, new CsvRow("a;b", ';'));
+            Assert.Equal(new[] { "a", ",b", "c" }, new CsvRow("a,\",b\",c"));
         }
 
         // Job 9: the vector, array and animator extensions, and the [Prefab] attribute a singleton is made from.
@@ -311,6 +334,7 @@ namespace Game.Tests
             ArrayUtil.Append(ref numbers, 2);
             Assert.Equal(new[] { 1, 2 }, numbers);
             Assert.Equal("hé", new byte[] { 0x68, 0xC3, 0xA9 }.ToString(StringExtensions.EncodingTypes.UTF8));
+            Assert.Equal("hé", new byte[] { 0x68, 0, 0xE9, 0 }.ToUnicodeString());
 
             Animator animator = new GameObject("Back").AddComponent<Animator>();
             animator.SetTrigger("Open");

@@ -17,7 +17,7 @@ namespace Extensions.System
 
 	public static class SpecificArrayExtensions
 	{
-		public static string ToString (this byte[] array)
+		public static string ToUnicodeString (this byte[] array)
 		{
 			// Decodes as little-endian UTF-16.
 			return Encoding.Unicode.GetString(array);
