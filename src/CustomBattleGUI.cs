@@ -165,8 +165,8 @@ public class CustomBattleGUI : BattleGUI {
 	}
 
 	/// <summary>
-	/// CeilToInt rounds up, so 9.2 seconds left shows as 10. The mspace tag gives digits a fixed
-	/// width, so the text does not shift as it counts.
+	/// Ceil rounds up, so 9.2 seconds left shows as 10, and no time limit (infinity) as ∞. The
+	/// mspace tag gives digits a fixed width, so the text does not shift as it counts.
 	/// </summary>
 	protected override void OnTimer (float time)
 	{
@@ -174,7 +174,7 @@ public class CustomBattleGUI : BattleGUI {
 
 		if (timerText != null)
 		{
-			var text = Mathf.CeilToInt(time).ToString().Replace("Infinity", "∞");
+			var text = Mathf.Ceil(time).ToString().Replace("Infinity", "∞");
 
 			this.timerText.text = string.Format("<mspace=3.5em>{0}", text);
 		}

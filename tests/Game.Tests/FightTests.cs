@@ -79,10 +79,12 @@ namespace Game.Tests
             Assert.False(UFE.isPaused());
             Assert.Equal(1 - 200f / UFE.GetPlayer2().lifePoints, gui.player2LifeBar.FillRatio, 3);
 
+            UFE.config.roundOptions.timer = float.PositiveInfinity;   // no time limit from the next round
             Tap(1, "UFE TimeOut");
             Assert.Contains("MainAlertText: Time out!", Screen());
             Tap(4);
             Assert.Equal(2, UFE.config.currentRound);
+            Assert.Contains("Timer: <mspace=3.5em>∞", Screen());
             Assert.Contains("MainAlertText: Round 2", Screen());
             Assert.Contains("Player1AlertText: 4 Hits", Screen());
             Tap(0.5f, "UFE KO 2");
