@@ -29,6 +29,7 @@ public class BattleStatsManager : MonoBehaviour
     {
         UFE.OnGameBegin -= UFE_OnGameBegin;
         UFE.OnGameEnds -= UFE_OnGameEnds;
+        StopStatTracking();
     }
 
     //Stat Methods

@@ -28,10 +28,10 @@ public sealed class FPSManager : Singleton<FPSManager>
     private void Update()
     {
         if(!Instance.hideInBuild) {
-            Instance.fpsUpdateTimeLeft -= Time.deltaTime;
-            // timeScale/deltaTime gives frames per second of game time. For example, at 0.02 s per
-            // frame and timeScale 1 it adds 50.
-            Instance.fpsAccumulatedTime += Time.timeScale / Time.deltaTime;
+            Instance.fpsUpdateTimeLeft -= Time.unscaledDeltaTime;
+            // 1/unscaledDeltaTime gives frames per second, also while the game is paused. For
+            // example, at 0.02 s per frame it adds 50.
+            Instance.fpsAccumulatedTime += 1f / Time.unscaledDeltaTime;
             Instance.fpsFrameCount++;
 
             // The shown value is the mean of per-frame rates over about one period, recomputed

@@ -109,7 +109,7 @@ public class StageManager : MonoBehaviour
             stageName = string.Empty,
             prefab = stageDefinition.prefab,
             screenshot = stageDefinition.screenshot,
-            leftBoundary = -stageDefinition.leftBoundary,
+            leftBoundary = stageDefinition.leftBoundary,
             rightBoundary = stageDefinition.rightBoundary,
             groundFriction = stageDefinition.groundFriction
         };
