@@ -111,9 +111,10 @@ public class CharacterPickScreen : BaseScreen
 
     private void OnFullCharacterRetrieved( int characterId )
     {
-        // Downloads can finish after the screen is hidden or confirmed; this flag drops those late
-        // results.
+        // Downloads can finish after the screen is hidden or confirmed, or after another pick;
+        // this flag and the selected character drop those late results.
         if ( !this.showLoadedCharacter ) return;
+        if ( this.selectedCharacterDisplay.LinkedCharacter == null || this.selectedCharacterDisplay.LinkedCharacter.Identifier != characterId ) return;
 
         this.characterHolder = GameObject.FindGameObjectWithTag( "Respawn" );
 
@@ -161,6 +162,10 @@ public class CharacterPickScreen : BaseScreen
 
     public void ContinueButtonAction()
     {
+        // After OnShow, LinkedCharacter is null until a button is pressed; until then the press
+        // is ignored.
+        if ( this.selectedCharacterDisplay.LinkedCharacter == null ) return;
+
         if ( this.characterHolder != null )
         {
             this.characterHolder.transform.DestroyChildren();
@@ -168,8 +173,6 @@ public class CharacterPickScreen : BaseScreen
 
         this.showLoadedCharacter = false;
 
-        // Requires a character to have been picked; after OnShow, LinkedCharacter is null until a
-        // button is pressed.
         this.OnContinueButtonPress( this.selectedCharacterDisplay.LinkedCharacter.Identifier );
     }
 }

@@ -93,8 +93,7 @@ public class CharacterTrainScreen : BaseScreen
         selectedCharacterDisplay.CharacterSprite = null;
         // Fully transparent white hides the empty slot until a character is picked.
         selectedCharacterDisplay.CharacterColor = Color.white.WithAlpha(0f);
-        // TrainButtonAction reads this link, so pressing Train before any character is picked
-        // dereferences null.
+        // TrainButtonAction reads this link and ignores the press until a character is picked.
         selectedCharacterDisplay.LinkedCharacter = null;
         CreateCharacterButtons();
     }
@@ -150,9 +149,9 @@ public class CharacterTrainScreen : BaseScreen
     /// </summary>
     private void OnFullCharacterRetrieved(int characterId)
     {
-        // Another screen may have started the download, so a result is ignored unless this screen
-        // is showing.
-        if (!Shown)
+        // Another screen may have started the download, or another character was picked since, so
+        // a result is ignored unless this screen is showing it for the selected character.
+        if (!Shown || selectedCharacterDisplay.LinkedCharacter == null || selectedCharacterDisplay.LinkedCharacter.Identifier != characterId)
         {
             return;
         }
@@ -207,6 +206,10 @@ public class CharacterTrainScreen : BaseScreen
     /// </summary>
     public void TrainButtonAction()
     {
+        if (selectedCharacterDisplay.LinkedCharacter == null)
+        {
+            return;
+        }
         if (characterHolder != null)
         {
             // The model is cleared before the event so the next screen starts without it.

@@ -96,6 +96,7 @@ public class CollectionScreen : BaseScreen
         base.OnShow();
         // The unlock button stays disabled until a locked character is picked.
         selectedCharacterIdentifier = -1;
+        character = null;
         unlockButton.interactable = false;
         selectedCharacterNameText.text = Localization.GetString("MainMenu.Label.PickACharacter");
         descriptionInfoText.text = string.Empty;
@@ -211,8 +212,9 @@ public class CollectionScreen : BaseScreen
     /// </summary>
     private void OnFullCharacterRetrieved(int characterId)
     {
-        // Downloads may complete after leaving the screen, so results are ignored unless shown.
-        if (!Shown)
+        // Downloads may complete after leaving the screen or after another pick, so results are
+        // ignored unless shown and for the selected character.
+        if (!Shown || characterId != selectedCharacterIdentifier)
         {
             return;
         }

@@ -39,8 +39,7 @@ public class GymScreen : BaseScreen
 
     public void Update()
     {
-        // Seconds accumulate from the moment the component starts updating, not from the server
-        // reply, so the estimate drifts by the request delay.
+        // Seconds accumulate from the server reply, which resets them.
         screenShowSeconds += Time.deltaTime;
         if (screenShowTimestampValid)
         {
@@ -83,6 +82,7 @@ public class GymScreen : BaseScreen
         {
             screenShowTimestampValid = true;
             screenShowTimestamp = time.AsDateTime;
+            screenShowSeconds = 0f;
         });
     }
 

@@ -189,14 +189,17 @@ namespace Game.Tests
         {
             MainMenu(gems: 400);
             Press("TrainingButton");
-            RunSeconds(1);
+            RunSeconds(60);
             Press("TrainButton");
             RunSeconds(1);
+            Assert.Equal("", Do("CharacterTrainScreen TrainButtonAction"));   // nothing picked yet: ignored
             Select(1);
             Do("CharacterTrainScreen TrainButtonAction");
             RunSeconds(2.5f);
             Assert.Equal(1, Saved.trainingCharacterIdentifier);
             Assert.InRange(MinutesLeft, 119.5, 120);
+            // The gym's countdown runs from the time it got as it was shown again, not from its first show.
+            Assert.StartsWith("01:59:5", Find<GymScreen>().GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "TrainingTime").text);
 
             Press("TrainButton");
             Assert.NotNull(Find<TrainingOccupiedPopup>());
@@ -221,6 +224,25 @@ namespace Game.Tests
             RunSeconds(1);
             Assert.NotNull(Find<LevelUpPopup>());
             Assert.Equal(1, Hero(Saved, 1).level);
+        }
+
+        // A download that ends after another pick leaves the picked character's model shown (collection, training, practice).
+        [Theory]
+        [InlineData("CollectionButton", null)]
+        [InlineData("TrainingButton", "TrainButton")]
+        [InlineData("TrainingButton", "PracticeButton")]
+        public void ALateDownloadLeavesThePickedCharactersModel(string menuButton, string gymButton)
+        {
+            MainMenu(gems: 0);
+            Press(menuButton);
+            RunSeconds(1);
+            if (gymButton != null) { Press(gymButton); RunSeconds(1); }
+            Select(17);
+            RunFrames(5);
+            Select(1);    // not downloaded yet
+            Select(17);
+            RunFrames(5);
+            Assert.Equal("CaptainDawn", GameObject.FindGameObjectWithTag("Respawn").transform.GetChild(0).name.Replace("(Clone)", ""));
         }
 
         [Fact]

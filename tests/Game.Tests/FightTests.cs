@@ -238,6 +238,8 @@ namespace Game.Tests
             OpenMenu(GameScreen.Main);
             Tap(2.5f, "MainScreen TrainingModeButtonAction");
             Tap(2.5f, "GymScreen GymMenuItemClick 0");
+            Tap(0.5f, "CharacterPickScreen ContinueButtonAction");   // nothing picked yet: ignored
+            Assert.Contains("CharacterPickScreen", ShownScreens());
             Tap(2, "CharacterButton@CharacterButton(Clone) CallEvent", "CharacterPickScreen ContinueButtonAction");
             Assert.Equal("UFETrainingRoom", ActiveScene);
             Assert.Equal(GameMode.TrainingRoom, UFE.gameMode);
