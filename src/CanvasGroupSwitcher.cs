@@ -48,10 +48,13 @@ public class CanvasGroupSwitcher : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Immediate switch: the target gets alpha 1 and input, all others alpha 0 and no input. An
-	/// index outside the list hides every group.
+	/// Immediate switch: it ends a running crossfade, then the target gets alpha 1 and input, all
+	/// others alpha 0 and no input. An index outside the list hides every group.
 	/// </summary>
 	public void SwitchToCanvasGroup(int targetIndex) {
+		StopAllCoroutines();
+		crossfading = false;
+
 		// Disable all canvasies, and only enable the target indexed one
 		for (int i = 0; i < childrenCanvasGroups.Count; i++) {
 			childrenCanvasGroups[i].alpha = (targetIndex == i) ? 1 : 0;
@@ -66,8 +69,7 @@ public class CanvasGroupSwitcher : MonoBehaviour {
 
 	public void SwitchToCanvasGroup(int targetIndex, float crossfadeTime) {
 		// A crossfade starts only for a positive time, no running crossfade and a different
-		// target; otherwise the switch happens at once, which also cuts short nothing already
-		// fading.
+		// target; otherwise the switch happens at once, which also cuts short a running fade.
 		if (crossfadeTime > 0 && !crossfading && targetIndex != activeIndex) {
 
 			StopAllCoroutines();

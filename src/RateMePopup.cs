@@ -35,9 +35,9 @@ public class RateMePopup : Popup
 	}
 
 	/// <summary>
-	/// Always opens the Android address; iosGameURI is not read here.
+	/// Opens the iOS address on iOS devices and the Android address elsewhere.
 	/// </summary>
-	private void OpenGameURI(){ Application.OpenURL(androidGameURI); }
+	private void OpenGameURI(){ Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? iosGameURI : androidGameURI); }
 
 	protected override void AcceptingAction()
 	{

@@ -82,7 +82,8 @@ public class TestingSelectionScreen : MonoBehaviour
   {
     // If characters could successfully be loaded.
     CharacterManager characterManager = GameManager.Instance.CharacterManager;
-    // Success events increment the counter that the loading routines poll.
+    // Success events increment the counter that the online loading routine polls; failures stop
+    // the loading.
     characterManager.OnCharacterDefinitionDownloadSuccess += this.OnFullCharacterRetrieved;
     characterManager.OnCharacterDefinitionDownloadFail += this.OnFullCharacterRetrieveFailed;
 
@@ -131,6 +132,7 @@ public class TestingSelectionScreen : MonoBehaviour
     {
       int localCharacterId = this.playerOne.LinkedCharacter.Identifier;
 
+      GameManager.Instance.StageManager.LoadStageDefinition(stageId);
       this.StartCoroutine(this.StartLoadingOnlineMode(localCharacterId));
     }
     else
@@ -217,7 +219,7 @@ public class TestingSelectionScreen : MonoBehaviour
     foreach (Button button in this.stageButtons)
     {
       // Every stage button is disabled before the load starts, so a second press cannot start
-      // another match. Nothing here re-enables them.
+      // another match. Only a failed load re-enables them.
       button.interactable = false;
     }
 
@@ -242,6 +244,7 @@ public class TestingSelectionScreen : MonoBehaviour
   private void OnStageLoadFail(string message)
   {
     Debug.LogErrorFormat("[TestingSelectionScreen] Stage character was not loaded. {0}", message);
+    this.StopLoading();
   }
 
   /// <summary>
@@ -259,9 +262,21 @@ public class TestingSelectionScreen : MonoBehaviour
   /// <param name="message">Message.</param>
   private void OnFullCharacterRetrieveFailed(string message)
   {
-    // A failure only logs. The counter does not advance, so a routine that is waiting keeps
-    // waiting.
     Debug.LogErrorFormat("[TestingSelectionScreen] Full character was not loaded. {0}", message);
+    this.StopLoading();
+  }
+
+  /// <summary>
+  /// Stops the loading routine after a failure and enables the stage buttons again, so the match
+  /// can be started anew.
+  /// </summary>
+  private void StopLoading()
+  {
+    this.StopAllCoroutines();
+    foreach (Button button in this.stageButtons)
+    {
+      button.interactable = true;
+    }
   }
 
   /// <summary>

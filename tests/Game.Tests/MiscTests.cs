@@ -157,7 +157,8 @@ namespace Game.Tests
             Assert.True(Engine.QuitRequested);
         }
 
-        // Job 6: the testing scene: two characters and a stage picked, then the fight scene by index 2; join picks one.
+        // Job 6: the testing scene: two characters and a stage picked (a failed download lets the stage be pressed again),
+        // then the fight scene by index 2; join picks one, and its stage is loaded.
         [Fact]
         public void TestingSelectionPicksCharactersAndStage_ThenTheFightStarts()
         {
@@ -168,7 +169,19 @@ namespace Game.Tests
             Do("CharacterButton#4 CallEvent");
             RunFrames(1);
             Assert.Contains("Stage1: neon rooftop", Screen());
+            string missing = new Uri(Path.Combine(DataDir, "missing.bundle")).AbsoluteUri;
+            ResourcePath volt = Game.CharacterManager.GetCharacter(4).DefinitionPath.androidResourcePath;
+            BundlePath(4, missing, "Volt");
             Do("press Stage1");
+            RunUntil(() => GameObject.Find("Stage1").GetComponent<Button>().interactable);
+            Game.CharacterManager.GetCharacter(4).DefinitionPath.androidResourcePath = volt;
+            GameStage stage = Game.StageManager.GetGameStage(1);
+            ResourcePath rooftop = stage.DefinitionPath.androidResourcePath;
+            stage.DefinitionPath.androidResourcePath = new ResourcePath(ResourceLocation.AssetBundle, missing, "NeonRooftop");
+            Do("press Stage1");
+            RunUntil(() => GameObject.Find("Stage1").GetComponent<Button>().interactable);
+            stage.DefinitionPath.androidResourcePath = rooftop;
+            Assert.Equal("", Do("press Stage1"));
             RunFrames(20);
             Assert.Equal("UFETrainingRoom", ActiveScene);
             Assert.Equal("NeonRooftop", Game.FightManager.stageDefinition.name);
@@ -183,6 +196,9 @@ namespace Game.Tests
             RunFrames(1);
             Assert.Contains("Stage0: infinity arena", Screen());
             Assert.Equal((PlayMode.Online, false), (Game.gameMode, Game.isNetworkHost));
+            Do("press Stage2");
+            RunFrames(5);
+            Assert.Equal("VolcanoPit", Game.FightManager.stageDefinition.name);
         }
 
         // Job 6: CustomHost and CustomClient (placed nowhere the player builds), over loopback: the client finds the host's broadcast
@@ -284,6 +300,14 @@ namespace Game.Tests
             RunSeconds(0.5f);
             Assert.Equal(new[] { 0f, 0f, 1f }, groups.Select(g => g.alpha));
             Assert.Equal((true, 2, "2"), (groups[2].interactable, switcher.ActiveIndex, string.Join(",", switched)));
+
+            // A switch asked for while a crossfade runs is made at once, and the crossfade does not undo it.
+            switcher.SwitchToCanvasGroup(0, 0.5f);
+            RunSeconds(0.25f);
+            switcher.SwitchToCanvasGroup(1, 0.5f);
+            RunSeconds(0.5f);
+            Assert.Equal(new[] { 0f, 1f, 0f }, groups.Select(g => g.alpha));
+            Assert.Equal((true, 1), (groups[1].interactable, switcher.ActiveIndex));
         }
 
         // Job 9: CSV quoting and rows.
