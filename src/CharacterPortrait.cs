@@ -132,6 +132,12 @@ public class CharacterPortrait : MonoBehaviour {
 		Redraw();
 	}
 
+	private void OnDestroy() {
+		// The copies made in Awake belong to this portrait alone, so they go with it.
+		Destroy(backgroundImage.material);
+		Destroy(characterImage.material);
+	}
+
 	/// <summary>
 	/// Redraws the character by the <see cref="crossedOut"/> flag provided (saturation shading).
 	/// </summary>

@@ -62,6 +62,9 @@ public class TeamPickScreen : BaseScreen
     public override void OnShow()
     {
         base.OnShow();
+        // Every show starts a new pick, as the rebuilt buttons and the cleared previews show.
+        selectedTeam.Clear();
+        UpdateTeamDisplay();
         CreateCharacterButtons();
     }
 
