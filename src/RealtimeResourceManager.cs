@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Extensions.System;
 
 public class RealtimeResourceManager : MonoBehaviour
@@ -33,6 +34,7 @@ public class RealtimeResourceManager : MonoBehaviour
     private const string TIMESTAMP_KEY = "RealtimeResourceManager.LastValidTimestamp";
     private bool alive;
     private long lastValidTimestamp;
+    private volatile bool saveRequested;
 
     [SerializeField]
     private int savingInterval = 15;
@@ -78,7 +80,7 @@ public class RealtimeResourceManager : MonoBehaviour
     private void OnDestroy()
     {
         SceneManager.sceneLoaded -= OnSceneLoaded;
-        SaveResourceData();
+        SaveAllData();
     }
 
     // =================================
@@ -146,18 +148,22 @@ public class RealtimeResourceManager : MonoBehaviour
     void AccountForTime(int seconds)
     {
         // At least 1 and at most one day is credited, so long absences give no more than 24 hours
-        // of charging. For a 300-second interval and 1000 seconds away, 3 charges are added and
-        // 100 seconds remain.
+        // of charging. The time away counts on from the saved countdown: for a 300-second interval,
+        // a countdown of 300 and 1000 seconds away, 3 charges are added and 200 seconds remain.
         seconds = seconds.ClampTo(1, 24 * 60 * 60);
 
         foreach (RealtimeResource r in resourceList)
         {
-            int chargesToAdd = seconds / r.ChargeInterval;
-            int extraSeconds = seconds % r.ChargeInterval;
-            r.CurrentValue += chargesToAdd;
+            int elapsedSeconds = seconds + r.ChargeInterval - r.SecondsToCharge;
+            int chargesToAdd = elapsedSeconds / r.ChargeInterval;
+            int extraSeconds = r.ChargeInterval - elapsedSeconds % r.ChargeInterval;
             // Offline charging never goes past the chargeable maximum, even though the value
-            // itself may hold up to the obtainable maximum.
-            r.CurrentValue = r.CurrentValue.ClampTo(0, r.ChargableMaximum);
+            // itself may hold up to the obtainable maximum; a value already above it is kept.
+            if (r.IsCurrentlyChargable)
+            {
+                r.CurrentValue += chargesToAdd;
+                r.CurrentValue = r.CurrentValue.ClampTo(0, r.ChargableMaximum);
+            }
             // A full resource has its countdown reset to a whole interval, so charging starts over
             // once the value drops.
             r.SecondsToCharge = r.IsCurrentlyChargable ? extraSeconds : r.ChargeInterval;
@@ -234,14 +240,18 @@ public class RealtimeResourceManager : MonoBehaviour
             // This may or may not be the appropriate time server to use.
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(new IPEndPoint(ipAddresses[0], 123));
-            // The timeout set here applies to synchronous receives; the async receive below does
-            // not use it.
+            // The timeout set here applies to synchronous receives; the async receive closes the
+            // socket once it has passed.
             socket.ReceiveTimeout = 1000;
 
             var arg = new SocketAsyncEventArgs();
             arg.SetBuffer(ntpData, 0, ntpData.Length);
             arg.Completed += OnSocketSendingCompleted;
-            socket.SendAsync(arg);
+            // A send that completes at once raises no Completed event, so its handler runs here.
+            if (!socket.SendAsync(arg))
+            {
+                OnSocketSendingCompleted(socket, arg);
+            }
         }
         catch (Exception ex)
         {
@@ -262,11 +272,18 @@ public class RealtimeResourceManager : MonoBehaviour
         // The same event args are reused for the receive, so the send handler is detached first or
         // it would also fire when the receive completes.
         e.Completed -= OnSocketSendingCompleted;
+        Socket socket = (Socket)sender;
 
         if (e.SocketError == SocketError.Success)
         {
             e.Completed += OnSocketReceivingCompleted;
-            socket.ReceiveAsync(e);
+            // Closing the socket ends a receive still waiting after the timeout with an error.
+            int timeout = socket.ReceiveTimeout;
+            if (!socket.ReceiveAsync(e))
+            {
+                OnSocketReceivingCompleted(socket, e);
+            }
+            Task.Delay(timeout).ContinueWith((t) => socket.Close());
         }
         else
         {
@@ -283,6 +300,7 @@ public class RealtimeResourceManager : MonoBehaviour
     void OnSocketReceivingCompleted(object sender, SocketAsyncEventArgs e)
     {
         e.Completed -= OnSocketReceivingCompleted;
+        Socket socket = (Socket)sender;
 
         if (e.SocketError == SocketError.Success)
         {
@@ -331,11 +349,12 @@ public class RealtimeResourceManager : MonoBehaviour
 
     void OnTimeObtained(bool isNetTime, double timestamp)
     {
-        // The reported timestamp itself is unused; a net-time reply only triggers a save of local
-        // state.
-        if (useOnlyNetTime && isNetTime)
+        // The reported timestamp itself is unused; the reply, net time only where net-only time is
+        // on, only triggers a save of local state. Replies come on a socket thread, so the ticking
+        // coroutine saves.
+        if (!useOnlyNetTime || isNetTime)
         {
-            SaveAllData();
+            saveRequested = true;
         }
     }
     
@@ -348,6 +367,12 @@ public class RealtimeResourceManager : MonoBehaviour
             // Realtime waits keep charging while Time.timeScale is zero, unlike the game manager's
             // chronometer.
             yield return new WaitForSecondsRealtime(1.0f);
+
+            if (saveRequested)
+            {
+                saveRequested = false;
+                SaveAllData();
+            }
 
             foreach (RealtimeResource resource in resourceList)
             {

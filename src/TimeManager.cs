@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
@@ -44,7 +45,6 @@ public struct TimeManagerResult : IComparable<TimeManagerResult>
 
 public class TimeManager : MonoBehaviour
 {
-    private Socket socket;
     private bool alive;
     private List<Extensions.Tuple.Tuple<TimeManagerResult, Action<TimeManagerResult>>> resultQueue = new List<Extensions.Tuple.Tuple<TimeManagerResult, Action<TimeManagerResult>>>();
 
@@ -67,6 +67,8 @@ public class TimeManager : MonoBehaviour
     }
     public void RequestTimeWithCallback(Action<TimeManagerResult> callback)
     {
+        // Each request has its own socket, which its completions get as their sender.
+        Socket socket = null;
         try
         {
             // NTP message size (RFC 2030)
@@ -89,7 +91,11 @@ public class TimeManager : MonoBehaviour
             // The callback rides on the event args through both the send and the receive stage.
             eventData.UserToken = callback;
             eventData.Completed += OnSocketSendingCompleted;
-            socket.SendAsync(eventData);
+            // A send that completes at once raises no Completed event, so its handler runs here.
+            if (!socket.SendAsync(eventData))
+            {
+                OnSocketSendingCompleted(socket, eventData);
+            }
         }
         catch (Exception e)
         {
@@ -100,7 +106,10 @@ public class TimeManager : MonoBehaviour
 
             Debug.LogFormat("Could not get NTP time. {0}", e);
             // Failures still queue a result, so the callback always runs, with local time instead.
-            resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), callback));
+            lock (resultQueue)
+            {
+                resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), callback));
+            }
         }
     }
     private void OnSocketSendingCompleted(object sender, SocketAsyncEventArgs e)
@@ -108,11 +117,19 @@ public class TimeManager : MonoBehaviour
         // Detaches the send handler before reusing the same args for receiving, so the receive
         // completion is not handled as a send.
         e.Completed -= OnSocketSendingCompleted;
+        Socket socket = (Socket)sender;
 
         if (e.SocketError == SocketError.Success)
         {
             e.Completed += OnSocketReceivingCompleted;
-            socket.ReceiveAsync(e);
+            // The receive timeout does not apply to an async receive, so the socket is closed once
+            // it has passed, which ends a receive still waiting with an error.
+            int timeout = socket.ReceiveTimeout;
+            if (!socket.ReceiveAsync(e))
+            {
+                OnSocketReceivingCompleted(socket, e);
+            }
+            Task.Delay(timeout).ContinueWith((t) => socket.Close());
         }
         else
         {
@@ -122,12 +139,16 @@ public class TimeManager : MonoBehaviour
             }
 
             Console.WriteLine("Socket Error: {0}", e.SocketError);
-            resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue)
+            {
+                resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            }
         }
     }
     private void OnSocketReceivingCompleted(object sender, SocketAsyncEventArgs e)
     {
         e.Completed -= OnSocketReceivingCompleted;
+        Socket socket = (Socket)sender;
 
         if (e.SocketError == SocketError.Success)
         {
@@ -146,7 +167,10 @@ public class TimeManager : MonoBehaviour
             double milliseconds = (intPart * 1000ul) + (fractPart * 1000ul / 0x100000000L);
             socket.Close();
 
-            resultQueue.Add(Extensions.Tuple.Tuple.Create(new TimeManagerResult(true, milliseconds * 0.001), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue)
+            {
+                resultQueue.Add(Extensions.Tuple.Tuple.Create(new TimeManagerResult(true, milliseconds * 0.001), (Action<TimeManagerResult>)e.UserToken));
+            }
         }
         else
         {
@@ -156,7 +180,10 @@ public class TimeManager : MonoBehaviour
             }
 
             Console.WriteLine("Socket Error: {0}", e.SocketError);
-            resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue)
+            {
+                resultQueue.Add(Extensions.Tuple.Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            }
         }
     }
 
@@ -180,8 +207,13 @@ public class TimeManager : MonoBehaviour
 
             if (resultQueue.Count > 0)
             {
-                Extensions.Tuple.Tuple<TimeManagerResult, Action<TimeManagerResult>> callbackResult = resultQueue[0];
-                resultQueue.RemoveAt(0);
+                Extensions.Tuple.Tuple<TimeManagerResult, Action<TimeManagerResult>> callbackResult;
+                // Socket completions add results from worker threads.
+                lock (resultQueue)
+                {
+                    callbackResult = resultQueue[0];
+                    resultQueue.RemoveAt(0);
+                }
 
                 OnTimeRetrieved(callbackResult.Item1);
                 callbackResult.Item2(callbackResult.Item1);

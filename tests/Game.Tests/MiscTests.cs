@@ -98,27 +98,39 @@ namespace Game.Tests
             Assert.Equal((true, 1, 1), (downloader.IsFail, successes, failures));
         }
 
-        // Job 3, and its rules: a charge every interval up to the chargeable maximum, saved, and time away credited at the next start.
+        // Job 3, and its rules: a charge every interval up to the chargeable maximum, saved with its time, and time away credited at the next start.
         [Fact]
         public void RealtimeResourcesChargeUpToTheirCap_AndAreCreditedForTimeAway()
         {
             RealtimeResourceManager manager = Game.GetComponentInChildren<RealtimeResourceManager>();
             B.Set(manager.GetResource("Energy"), ("currentValue", 8), ("secondsToCharge", 100));
             Assert.Equal("1:40", manager.GetChargingTimeText("Energy"));
+            PlayerPrefs.SetString("RealtimeResourceManager.LastValidTimestamp", "0");
             RunSeconds(105);   // a tick a second (the first frame after each second)
             Assert.Equal(9, manager.GetCurrentValue("Energy"));
             Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 594, 599);
+            Assert.InRange(DateTime.Now.ToUnixSeconds() - long.Parse(PlayerPrefs.GetString("RealtimeResourceManager.LastValidTimestamp")), 0, 1);   // saved with its time every 15 s
             B.Set(manager.GetResource("Energy"), ("secondsToCharge", 10));
             RunSeconds(15);
             Assert.Equal((10, ""), (manager.GetCurrentValue("Energy"), manager.GetChargingTimeText("Energy")));   // full: no charging
 
-            // Saved as the game ends; the next start, 1300 s later, credits two charges from 7 and 100 s of the third.
-            B.Set(manager.GetResource("Energy"), ("currentValue", 7));
+            // Saved with its time as the game ends, 1300 s of play after the last save: a start at once credits no more.
+            B.Set(manager.GetResource("Energy"), ("currentValue", 6), ("secondsToCharge", 50));
             PlayerPrefs.SetString("RealtimeResourceManager.LastValidTimestamp", (DateTime.Now.ToUnixSeconds() - 1300).ToString());
             Runner.Reset();
             manager = Game.GetComponentInChildren<RealtimeResourceManager>();
+            Assert.Equal(6, manager.GetCurrentValue("Energy"));
+            Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 47, 49);
+            // The next start, 1300 s later, counts on from that countdown: three charges, and 549 s to the fourth.
+            Runner.Reset();
+            PlayerPrefs.SetString("RealtimeResourceManager.LastValidTimestamp", (DateTime.Now.ToUnixSeconds() - 1300).ToString());
+            manager = Game.GetComponentInChildren<RealtimeResourceManager>();
             Assert.Equal(9, manager.GetCurrentValue("Energy"));
-            Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 100, 102);
+            Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 546, 549);
+            // Rewards past the chargeable maximum are kept over a restart.
+            B.Set(manager.GetResource("Energy"), ("currentValue", 12));
+            Runner.Reset();
+            Assert.Equal(12, Game.GetComponentInChildren<RealtimeResourceManager>().GetCurrentValue("Energy"));
         }
 
         // Job 4: the time request answers from the local-time fallback, OnTimeRetrieved first, then the callback.
