@@ -39,6 +39,7 @@ public class CustomClient : MonoBehaviour
 
     networkClient = new NetworkClient();
     networkClient.RegisterHandler(MsgType.Connect, OnConnectedToHost);
+    networkClient.RegisterHandler(MsgType.Disconnect, OnDisconnectedFromHost);
     // Message type 100 carries the host's "Ready" string here; the host registers the same number
     // for the client's fighter identifier, so both ends must agree on it.
     networkClient.RegisterHandler(100, OnReceivedHostReady);
@@ -51,6 +52,8 @@ public class CustomClient : MonoBehaviour
       GameManager.Instance.CharacterManager.OnCharacterDefinitionDownloadSuccess -= OnFullCharacterRetrieved;
       GameManager.Instance.CharacterManager.OnCharacterDefinitionDownloadFail -= OnFullCharacterRetrievedFailed;
     }
+
+    networkClient.Shutdown();
   }
 
   private void SetCharacter(CharacterInfo baseCharacter, GameCharacter gameCharacter)
@@ -64,25 +67,38 @@ public class CustomClient : MonoBehaviour
   #region Host communication
   private void OnReceivedHostBroadcast(string ipAddress, string data)
   {
+    // Only the first host heard is joined.
+    networkDiscovery.StopBroadcast();
     hostIpAddress = ipAddress;
     // Port 4567 must match the port the host passes to NetworkServer.Listen.
     networkClient.Connect(ipAddress, 4567);
 
     // A broadcast payload that does not parse gives -1, which is then checked against character
-    // availability before any download starts.
+    // availability before any download starts; a fighter that is not available fails as a
+    // download does.
     hostCharacterId = data.ToInt(-1);
     if (characterManager.IsCharacterAvailable(hostCharacterId))
     {
       characterManager.RetrieveFullCharacter(hostCharacterId);
+      StartCoroutine(StartWaitingToJoin());
     }
-
-    StartCoroutine(StartWaitingToJoin());
+    else
+    {
+      OnFullCharacterRetrievedFailed(null);
+    }
   }
 
   #region Network messages
   private void OnConnectedToHost(NetworkMessage message)
   {
     connectedToHost = true;
+  }
+
+  private void OnDisconnectedFromHost(NetworkMessage message)
+  {
+    // A lost host or a failed connection ends the wait to join.
+    connectedToHost = false;
+    StopAllCoroutines();
   }
 
   private void OnReceivedHostReady(NetworkMessage message)
@@ -107,6 +123,9 @@ public class CustomClient : MonoBehaviour
   private void OnFullCharacterRetrievedFailed(string message)
   {
     Debug.LogError("[Client error] Failed to load host character.");
+    // Joining is given up and the host let go, so it advertises again.
+    StopAllCoroutines();
+    networkClient.Shutdown();
   }
 
   /// <summary>

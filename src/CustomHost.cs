@@ -37,6 +37,12 @@ public class CustomHost : CharacterSelectionScreen
 
   private void OnDestroy()
   {
+    if (GameManager.Instance != null)
+    {
+      GameManager.Instance.CharacterManager.OnCharacterDefinitionDownloadSuccess -= OnFullCharacterRetrieved;
+      GameManager.Instance.CharacterManager.OnCharacterDefinitionDownloadFail -= OnFullCharacterRetrievedFailed;
+    }
+
     NetworkServer.UnregisterHandler(100);
     NetworkServer.Shutdown();
   }
@@ -73,6 +79,10 @@ public class CustomHost : CharacterSelectionScreen
     {
       characterManager.RetrieveFullCharacter(clientCharacterId);
     }
+    else
+    {
+      OnFullCharacterRetrievedFailed(null);
+    }
   }
   #endregion
 
@@ -87,6 +97,8 @@ public class CustomHost : CharacterSelectionScreen
   private void OnFullCharacterRetrievedFailed(string message)
   {
     Debug.LogError("[Host error] Failed to load client character.");
+    // The client is let go instead of waiting for a "Ready" that never comes.
+    NetworkServer.DisconnectAll();
   }
   #endregion
 }

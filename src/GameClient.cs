@@ -97,10 +97,11 @@ public class GameClient : MonoBehaviour
   }
 
   /// <summary>
-  /// Every broadcast received calls Connect again with the latest sender.
+  /// The first broadcast received stops listening, so only that sender is connected to.
   /// </summary>
   private void OnReceivedHostBroadcast(string ipAddress, string data)
   {
+    networkDiscovery.StopBroadcast();
     remoteIPAddress = ipAddress;
     networkClient.Connect(ipAddress, 4567);
   }
@@ -113,6 +114,7 @@ public class GameClient : MonoBehaviour
 
   private void OnDisconnectedFromHost(NetworkMessage message)
   {
+    connectedToHost = false;
     OnHostDisconnect();
   }
 

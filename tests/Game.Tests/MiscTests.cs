@@ -216,6 +216,21 @@ namespace Game.Tests
             Assert.Equal(GameMode.NetworkGame, UFE.gameMode);
         }
 
+        // Job 6: a host whose fighter the client does not have is let go, and advertises again; the client listens no more.
+        [Fact]
+        public void CustomClientLetsGoOfAHostWithAnUnknownFighter()
+        {
+            CustomClient client = Peer<CustomClient>("0");
+            CustomNetworkDiscovery hostDiscovery = Peer<CustomHost>("x").GetComponent<CustomNetworkDiscovery>();
+            RunUntil(() => !client.GetComponent<CustomNetworkDiscovery>().running);
+            for (int i = 0; i < 100; i++)
+            {
+                Thread.Sleep(5);
+                RunFrames(1);
+            }
+            Assert.True(hostDiscovery.running);
+        }
+
         // Job 7: the debug overlays the testing scene makes from their prefabs, and GymChecker's label.
         [Fact]
         public void DebugOverlaysShowTheFrameRateTheLastLogLinesAndTheTrainingEnd()

@@ -100,5 +100,21 @@ namespace Game.Tests
             RunFrames(1);
             Assert.Equal("MainMenu", ActiveScene);
         }
+
+        [Fact]
+        public void HostLeavingShowsTheClientTheConnectionLostOnce_AfterTheMenuWasLeftAndEnteredAgain()
+        {
+            OpenOnlineMenu(host: false);
+            Do("SyncScreen CancelButtonAction");
+            RunFrames(1);
+            OpenOnlineMenu(host: false);
+            Game.GameHost.Initialize();
+            RunUntil(() => Game.GameClient.ConnectedToHost && Screen().Contains("CharacterPickScreen"));
+
+            Game.GameHost.Deinitialize();
+            RunUntil(() => Screen().Contains("The connection with the other player was lost."));
+            Assert.False(Game.GameClient.ConnectedToHost);
+            Assert.Single(Screen().Split('\n'), line => line.Contains("The connection with the other player was lost."));
+        }
     }
 }

@@ -119,6 +119,18 @@ namespace UnityEngine.Networking
             return sent;
         }
 
+        /// <summary>Closes every connection, which raises MsgType.Disconnect here and on its client.</summary>
+        public static void DisconnectAll()
+        {
+            lock (peers)
+            {
+                foreach (TcpPeer peer in peers)
+                {
+                    peer.Close();
+                }
+            }
+        }
+
         /// <summary>Stops listening, closes every connection and forgets the handlers.</summary>
         public static void Shutdown()
         {

@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
             stream = client.GetStream();
         }
 
-        /// <summary>Reads frames on a background thread until the connection ends, then calls onClosed.</summary>
+        /// <summary>Reads frames on a background thread until the connection ends (or was closed before), then calls onClosed.</summary>
         public void StartReading(Action<short, byte[]> onMessage, Action onClosed)
         {
             var thread = new Thread(() =>
@@ -45,7 +45,7 @@ namespace UnityEngine.Networking
                         onMessage(msgType, payload);
                     }
                 }
-                catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException || e is ArgumentException)
                 {
                 }
                 Close();
