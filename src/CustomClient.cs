@@ -114,6 +114,7 @@ public class CustomClient : MonoBehaviour
 
   private void OnFullCharacterRetrieved(int characterId)
   {
+    if (characterId != hostCharacterId) return;
     // Index 1 of the UFE character list is used for the opposing fighter, so the host's fighter is
     // written into that slot.
     SetCharacter(UFE.config.characters[1], GameManager.Instance.FightManager.FoeGameCharacter);

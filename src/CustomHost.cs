@@ -88,6 +88,7 @@ public class CustomHost : CharacterSelectionScreen
 
   private void OnFullCharacterRetrieved(int characterId)
   {
+    if (characterId != clientCharacterId) return;
     SetCharacter(UFE.config.characters[1], GameManager.Instance.FightManager.FoeGameCharacter);
     // "Ready" is sent only after the client's fighter has loaded; the client waits for exactly
     // this string.
