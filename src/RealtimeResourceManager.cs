@@ -39,9 +39,6 @@ public class RealtimeResourceManager : MonoBehaviour
     [SerializeField]
     private int savingInterval = 15;
 
-    // Net time retrieval. Private.
-    private Socket socket;
-
     // =================================
     // - MonoBehaviour
     // =================================
@@ -224,6 +221,8 @@ public class RealtimeResourceManager : MonoBehaviour
 
     public void RequestNetTime()
     {
+        // Each request has its own socket, which its completions get as their sender.
+        Socket socket = null;
         try
         {
             // NTP message size (RFC 2030).
