@@ -94,7 +94,7 @@ namespace Extensions.UnityEngine
 		/// </summary>
 		public static Vector2 Rotate(this Vector2 vector, float angle)
 		{
-			float angle_rad = 0.01745329251f * angle; // *0.0175f = 2 * Pi / 360
+			float angle_rad = Mathf.Deg2Rad * angle;
 			float cos = Mathf.Cos(angle_rad);
 			float sin = Mathf.Sin(angle_rad);
 			float rotated_x = vector.x * cos - vector.y * sin;
