@@ -83,8 +83,8 @@ public class CustomBattleGUI : BattleGUI {
 			float healthRatio = GameManager.Instance.SurvivalModeManager.GetFirstAliveCharacterHealthRatio();
 			player1.currentLifePoints = Mathf.RoundToInt(healthRatio * player1.lifePoints) + 1; // Just in case the floor operation brings the lifePoints to zero. A little bit more doesn't hurt much.
 		} else if (GameManager.Instance.gameMode == PlayMode.Story) {
-			float healthRadio = GameManager.Instance.StoryModeManager.PlayerTeam.SelectedMember.HealthRatio;
-			player1.currentLifePoints = Mathf.RoundToInt(healthRadio * player1.lifePoints) + 1;
+			float healthRatio = GameManager.Instance.StoryModeManager.PlayerTeam.SelectedMember.HealthRatio;
+			player1.currentLifePoints = Mathf.RoundToInt(healthRatio * player1.lifePoints) + 1;
 		}
 
 		// Snaps the bars to the starting health instead of animating from their previous fill.
