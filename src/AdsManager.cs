@@ -163,8 +163,6 @@ public class AdsManager : MonoBehaviour
 
 	public void ShowRewardedVideo_UnityTapjoy(string rewardIdentifier)
 	{
-		TapjoyAdapter tapjoyAdapter = GetComponent<TapjoyAdapter>();
-
 		if (Advertisement.IsReady(this.rewardedVideoPlacementName))
 		{
 			this.rewardIdentifier = rewardIdentifier;
@@ -209,8 +207,6 @@ public class AdsManager : MonoBehaviour
 
 	public void ShowSkippableVideo_UnityTapjoy()
 	{
-		TapjoyAdapter tapjoyAdapter = GetComponent<TapjoyAdapter>();
-
 		if (Advertisement.IsReady(this.videoPlacementName))
 		{
 			Debug.Log("[AdsManager] Showing video.");
