@@ -28,30 +28,30 @@ public class VersusModeEndPopup : Popup
 
         // Online clients control player 2, so their own life points, fighter and foe level are read
         // from that side instead.
-        float hitsForLocalPlayer = UFE.GetPlayer1().currentLifePoints;
+        float localPlayerLifePoints = UFE.GetPlayer1().currentLifePoints;
         GameCharacter localCharacter = GameManager.Instance.FightManager.PlayerGameCharacter;
-        int playerEffectiveLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
+        int foeEffectiveLevel = GameManager.Instance.FightManager.FoeEffectiveLevel;
 
         if (GameManager.Instance.gameMode == PlayMode.Online && !GameManager.Instance.isNetworkHost)
         {
-            hitsForLocalPlayer = UFE.GetPlayer2().currentLifePoints;
+            localPlayerLifePoints = UFE.GetPlayer2().currentLifePoints;
             localCharacter = GameManager.Instance.FightManager.FoeGameCharacter;
-            playerEffectiveLevel = GameManager.Instance.FightManager.PlayerEffectiveLevel;
+            foeEffectiveLevel = GameManager.Instance.FightManager.PlayerEffectiveLevel;
         }
 
         // Any life above 0.001 counts as a win.
-        if (hitsForLocalPlayer > 0.001f)
+        if (localPlayerLifePoints > 0.001f)
         {
             // Experience scales with the foe's effective level: below 2 gives 20, 2 to 3 gives 35,
             // 4 and up gives 50.
             int gainedExperience = 20;
 
-            if (playerEffectiveLevel >= 2)
+            if (foeEffectiveLevel >= 2)
             {
                 gainedExperience = 35;
             }
 
-            if (playerEffectiveLevel >= 4)
+            if (foeEffectiveLevel >= 4)
             {
                 gainedExperience = 50;
             }
