@@ -317,9 +317,9 @@ public class RealtimeResourceManager : MonoBehaviour
 
             // The seconds are counted from 1900, like LocalTime, not from the Unix epoch. A
             // fraction of 0x80000000 adds 500 ms before scaling back to seconds.
-            double milliseconds = (intPart * 1000 + (fractPart * 1000) / 0x100000000L) * 0.001d;
+            double seconds = (intPart * 1000 + (fractPart * 1000) / 0x100000000L) * 0.001d;
             
-            OnTimeObtained(true, milliseconds);
+            OnTimeObtained(true, seconds);
         }
         else
         {
