@@ -77,7 +77,7 @@ public class ShopScreen : BaseScreen
             StopAllCoroutines();
             // rightPanelColorMap must hold one color per canvas group; an index past its end
             // throws here after the switch has already happened.
-            StartCoroutine(CrossfadeLeftPanelColor(rightPanelColorMap[canvasGroupIndex], crossfadeTime));
+            StartCoroutine(CrossfadeRightPanelColor(rightPanelColorMap[canvasGroupIndex], crossfadeTime));
         }
     }
 
@@ -362,10 +362,9 @@ public class ShopScreen : BaseScreen
     }
 
     /// <summary>
-    /// Despite its name, this fades rightPanelBackground from its current color to the target
-    /// color.
+    /// Fades rightPanelBackground from its current color to the target color.
     /// </summary>
-    private IEnumerator CrossfadeLeftPanelColor(Color targetColor, float crossfadeTime)
+    private IEnumerator CrossfadeRightPanelColor(Color targetColor, float crossfadeTime)
     {
         Color sourceColor = rightPanelBackground.color;
 
