@@ -129,7 +129,7 @@ public class CollectionScreen : BaseScreen
     /// <summary>
     /// Language changed, refresh texts
     /// </summary>
-    internal void OnLanguageChanged(string x)
+    internal void OnLanguageChanged(string languageCode)
     {
         // Nothing is selected yet, so there are no character texts to translate again.
         if (character == null)

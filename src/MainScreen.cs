@@ -130,11 +130,11 @@ public class MainScreen : BaseScreen
     /// <summary>
     /// Handle the time request result, if the screen is displayed
     /// </summary>
-    private void TimeManager_OnTimeRetrieved(TimeManagerResult obj)
+    private void TimeManager_OnTimeRetrieved(TimeManagerResult time)
     {
-        lastTime = obj;
+        lastTime = time;
         DateTime lastDay = Singleton<GameManager>.Instance.PersistentData.timestampOfLastDailyReward.ToDateTimeFromUnixMillisecs().Date;
-        DateTime currentDay = obj.AsDateTime.Date;
+        DateTime currentDay = time.AsDateTime.Date;
         // Compares calendar dates only, so a claim at 23:59 allows another at 00:00 the next day.
         dailyRewardButton.SetActive(currentDay > lastDay);
     }

@@ -54,16 +54,16 @@ public class NoItemsPopup : Popup {
 		}
 	}
 
-	private void AdsManager_OnRewardFromVideoReceive(string obj) {
+	private void AdsManager_OnRewardFromVideoReceive(string rewardIdentifier) {
 		// A "heal" video grants one life capsule, a "revive" video one plutonium capsule; each is
 		// saved before closing.
-		if (obj.EqualsIgnoreCase("heal")) {
+		if (rewardIdentifier.EqualsIgnoreCase("heal")) {
 			Singleton<GameManager>.Instance.PersistentData.lifeCapsules++;
 
 			PriledexSystem.Singleton<PriledexSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.PersistentData);
 		
 			Close();
-		} else if (obj.EqualsIgnoreCase("revive")) {
+		} else if (rewardIdentifier.EqualsIgnoreCase("revive")) {
 			Singleton<GameManager>.Instance.PersistentData.plutoniumCapsules++;
 
 			PriledexSystem.Singleton<PriledexSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.PersistentData);
