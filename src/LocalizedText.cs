@@ -12,13 +12,12 @@ public class LocalizedText : MonoBehaviour
 
     private void Awake()
     {
-        string code = Localization.CurrentLanguage;
         TextMeshProUGUI tmProUGUI = GetComponent<TextMeshProUGUI>();
 
         // Subscribes so the text follows later language switches. OnDestroy removes the handler
         // again.
         Localization.OnLanguageChanged += UpdateText;
-        tmProUGUI.text = Localization.GetString(code, originalKey);
+        tmProUGUI.text = Localization.GetString(Localization.CurrentLanguage, originalKey);
 
         if (unescape)
         {

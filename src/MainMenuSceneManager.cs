@@ -659,7 +659,6 @@ public class MainMenuSceneManager : MonoBehaviour
             // Input is disabled until the fight scene loads. OnFightPreparationFailed turns it
             // back on.
             Singleton<ScreenManager>.Instance.Interactable = false;
-            int myId = characterId;
             // The foe is any character index from 0 up to, but not including, CharacterCount, so
             // it can be the player's own character.
             int foeId = UnityEngine.Random.Range(0, Singleton<GameManager>.Instance.CharacterManager.CharacterCount);
@@ -678,7 +677,7 @@ public class MainMenuSceneManager : MonoBehaviour
             }
 
             Singleton<GameManager>.Instance.FightManager.SetFoeRegularLevel();
-            Singleton<GameManager>.Instance.FightManager.RequestFight(myId, foeId, infinityId);
+            Singleton<GameManager>.Instance.FightManager.RequestFight(characterId, foeId, infinityId);
         }
         else
         {

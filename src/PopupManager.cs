@@ -71,9 +71,7 @@ public class PopupManager : Singleton<PopupManager>
 
                 OnPopupOpen(_popup);
 
-                T component = _popup.GetComponent<T>();
-
-                return component;
+                return _popup.GetComponent<T>();
             }
         }
 
