@@ -419,8 +419,7 @@ public class MainMenuSceneManager : MonoBehaviour
         // only one can train at a time. A value of -1 means the slot is free.
         if(Singleton<GameManager>.Instance.PersistentData.trainingCharacterIdentifier >= 0)
         {
-            // The popup is kept as a local but not used.
-            Popup popup = Singleton<PopupManager>.Instance.ShowPopup<TrainingOccupiedPopup>();
+            Singleton<PopupManager>.Instance.ShowPopup<TrainingOccupiedPopup>();
         }
         else
         {
