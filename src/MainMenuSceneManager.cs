@@ -419,8 +419,7 @@ public class MainMenuSceneManager : MonoBehaviour
         // only one can train at a time. A value of -1 means the slot is free.
         if(Singleton<GameManager>.Instance.PersistentData.trainingCharacterIdentifier >= 0)
         {
-            // The popup is kept as a local but not used.
-            Popup popup = Singleton<PopupManager>.Instance.ShowPopup<TrainingOccupiedPopup>();
+            Singleton<PopupManager>.Instance.ShowPopup<TrainingOccupiedPopup>();
         }
         else
         {
@@ -659,7 +658,6 @@ public class MainMenuSceneManager : MonoBehaviour
             // Input is disabled until the fight scene loads. OnFightPreparationFailed turns it
             // back on.
             Singleton<ScreenManager>.Instance.Interactable = false;
-            int myId = characterId;
             // The foe is any character index from 0 up to, but not including, CharacterCount, so
             // it can be the player's own character.
             int foeId = UnityEngine.Random.Range(0, Singleton<GameManager>.Instance.CharacterManager.CharacterCount);
@@ -678,7 +676,7 @@ public class MainMenuSceneManager : MonoBehaviour
             }
 
             Singleton<GameManager>.Instance.FightManager.SetFoeRegularLevel();
-            Singleton<GameManager>.Instance.FightManager.RequestFight(myId, foeId, infinityId);
+            Singleton<GameManager>.Instance.FightManager.RequestFight(characterId, foeId, infinityId);
         }
         else
         {
