@@ -141,10 +141,7 @@ namespace UnityEngine.Networking
                     listener.Stop();
                     listener = null;
                 }
-                foreach (TcpPeer peer in peers)
-                {
-                    peer.Close();
-                }
+                DisconnectAll();
                 peers.Clear();
             }
             handlers.Clear();
